@@ -142,7 +142,7 @@ namespace Ralnotec.Profiler
             if (points.Count == 0)
                 return null;
 
-            if (recorder.RecordingArgs.RecordingType == DAL.eRecordingType.Distance)
+            if (recorder.RecordingArgs.RecordingType == DAL.eRecordingType.Continuous)
             {
                 // convert from mm to radial angle
                 double[] radialPositions = new double[points.Count];
@@ -179,7 +179,7 @@ namespace Ralnotec.Profiler
                 }
                 ds = new SimpleDataset("Recording", displacements, radialPositions);
             }
-            else if (recorder.RecordingArgs.RecordingType == DAL.eRecordingType.Bar)
+            else if (recorder.RecordingArgs.RecordingType == DAL.eRecordingType.Bars)
             {
                 // For bars, the circumference is estimated as the autostop bar count times the
                 // mean bar width, e.g. 20 bars x 30 mm = 600 mm.

@@ -302,7 +302,7 @@ namespace Ralnotec.Profiler
                 double min = MinDisplacement;
                 double max = MaxDisplacement;
 
-                if (Recording.RecordingType == eRecordingType.Bar)
+                if (Recording.RecordingType == eRecordingType.Bars)
                 {
                     min = MinBarDisplacement;
                     max = MaxBarDisplacement;
@@ -476,7 +476,7 @@ namespace Ralnotec.Profiler
             get
             {
                 double mean = 0;
-                if (_recording.RecordingType == eRecordingType.Bar)
+                if (_recording.RecordingType == eRecordingType.Bars)
                 {
                     double tot = 0;
                     int divisor = 0;
@@ -578,7 +578,7 @@ namespace Ralnotec.Profiler
             double[] barDisplacementArray = new double[BarCount];
             double[] barWidthArray = new double[BarCount];
 
-            if (_recording.RecordingType == eRecordingType.Bar)
+            if (_recording.RecordingType == eRecordingType.Bars)
             {
                 for (int i = 0; i < BarCount; i++)
                 {
@@ -610,7 +610,7 @@ namespace Ralnotec.Profiler
         {
             if (Recording.RecordingSamples.Count == 0)
                 return;
-            if (_recording.RecordingType != eRecordingType.Bar)
+            if (_recording.RecordingType != eRecordingType.Bars)
                 return;
 
             int id = 0;

@@ -211,7 +211,7 @@ namespace Ralnotec.Profiler
         {
             try
             {
-                if (_recordingArgs.RecordingType == DAL.eRecordingType.Bar)
+                if (_recordingArgs.RecordingType == DAL.eRecordingType.Bars)
                 {
                     this.BarDetector = BarDetectorFactory.CreateBarDetector(ErrorLogger.ErrorLogger.Instance);
                 }
@@ -358,7 +358,7 @@ namespace Ralnotec.Profiler
                             }
 
                             // if this is a bar measurement, check to see if the bar detector has found a bar
-                            if (this.RecordingArgs.RecordingType == DAL.eRecordingType.Bar)
+                            if (this.RecordingArgs.RecordingType == DAL.eRecordingType.Bars)
                             {
                                 if (this.BarDetector != null)
                                 {
@@ -415,7 +415,7 @@ namespace Ralnotec.Profiler
             // clean off bardetector
             try
             {
-                if (this.RecordingArgs.RecordingType == DAL.eRecordingType.Bar &&
+                if (this.RecordingArgs.RecordingType == DAL.eRecordingType.Bars &&
                     this.BarDetector != null)
                 {
                     this.BarDetector.FinaliseRecording();
@@ -449,7 +449,7 @@ namespace Ralnotec.Profiler
                     }
 
                     // if this is a bar-based recording, add the bar data
-                    if (this.DeviceRecording.RecordingType == DAL.eRecordingType.Bar)
+                    if (this.DeviceRecording.RecordingType == DAL.eRecordingType.Bars)
                     {
                         var dbHelper = new DatabaseHelper();
                         dbHelper.PopulateBarDataFromBarDetector(this.DeviceRecording, this.BarDetector.BarListCompletedOnly ?? new List<Bar>());

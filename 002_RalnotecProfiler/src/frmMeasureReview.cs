@@ -449,7 +449,7 @@ namespace Ralnotec.Profiler
             _chartView.ResetChartObjectList();
 
             // reset zoom levels
-            if (_deviceRecording.RecordingType == eRecordingType.Shapes)
+            if (_deviceRecording.RecordingType == eRecordingType.Continuous)
             {
                 firstSample = 0;
                 // An empty recording leaves lastSample at -1, so the shape loop draws nothing. For
@@ -493,7 +493,7 @@ namespace Ralnotec.Profiler
                 }
                 else if (_displayMode == eDisplayMode.Chart)
                 {
-                    if (_deviceRecording.RecordingType == eRecordingType.Shapes)
+                    if (_deviceRecording.RecordingType == eRecordingType.Continuous)
                     {
                         DrawShapeChart(_deviceRecording);
                     }
@@ -761,7 +761,7 @@ namespace Ralnotec.Profiler
 
             PlotRecording recording = new PlotRecording(deviceRecording, Color.Blue);
 
-            if (recording.Recording.RecordingType == eRecordingType.Shapes)
+            if (recording.Recording.RecordingType == eRecordingType.Continuous)
             {
                 // Both arrays are read for RecordingSamples.Count entries. The displacement and
                 // position arrays must therefore hold at least that many values, or the copy
@@ -888,7 +888,7 @@ namespace Ralnotec.Profiler
         private void ZoomIn()
         {
             // check whether Shapes or Bars and manipulate bars or shapes accordingly
-            if (_deviceRecording.RecordingType == eRecordingType.Shapes)
+            if (_deviceRecording.RecordingType == eRecordingType.Continuous)
             {
                 // The step is 10% of the current width, truncated, with a minimum of 1. A width of
                 // 99 gives a step of 9 and a width of 5 gives a step of 1.
@@ -936,7 +936,7 @@ namespace Ralnotec.Profiler
         private void ZoomOut()
         {
             // check whether Shapes or Bars and manipulate bars or shapes accordingly
-            if (_deviceRecording.RecordingType == eRecordingType.Shapes)
+            if (_deviceRecording.RecordingType == eRecordingType.Continuous)
             {
                 int change = (int)((float)ZoomPercent / (float)100 * (lastSample - firstSample));
                 if (change < 1)
@@ -987,7 +987,7 @@ namespace Ralnotec.Profiler
         private void PanLeft()
         {
             // check whether Shapes or Bars and manipulate bars or shapes accordingly
-            if (_deviceRecording.RecordingType == eRecordingType.Shapes)
+            if (_deviceRecording.RecordingType == eRecordingType.Continuous)
             {
                 int change = (int)((float)PanPercent / (float)100 * (lastSample - firstSample));
                 if (change < 1)
@@ -1046,7 +1046,7 @@ namespace Ralnotec.Profiler
         private void PanRight()
         {
             // check whether Shapes or Bars and manipulate bars or shapes accordingly
-            if (_deviceRecording.RecordingType == eRecordingType.Shapes)
+            if (_deviceRecording.RecordingType == eRecordingType.Continuous)
             {
                 int count = _deviceRecording.RecordingSamples.Count;
                 int change = (int)((float)PanPercent / (float)100 * (lastSample - firstSample));

@@ -18,7 +18,7 @@ namespace Ralnotec.Profiler
 				
 			if (rdoBarsSegments.Checked)
 			{
-				return eRecordingType.Reciprocating;
+				return eRecordingType.Bars;
 			}
 			else if (rdoContinuous.Checked)
 			{
@@ -46,7 +46,7 @@ namespace Ralnotec.Profiler
 			{
 				// Returns the button value even under manual stop, where it has been set to "0",
 				// so 0 here means no bar limit.
-				if (RecordingType == eRecordingType.Reciprocating)
+				if (RecordingType == eRecordingType.Bars)
 				{
 					// Bar counts are entered as whole numbers, so a decimal text would make this
 					// conversion throw.
@@ -138,7 +138,7 @@ namespace Ralnotec.Profiler
 			{
 				this.lblRecordingInputSource.Visible = false;
 			}
-			if (RecordingType == eRecordingType.Reciprocating)
+			if (RecordingType == eRecordingType.Bars)
 			{
 				this.lblDistance.Text = "Bars";
 			}
@@ -319,7 +319,7 @@ namespace Ralnotec.Profiler
 			rdoAutoStop.Checked = true;
 			string prompt = "";
 			bool isFloatType = false;
-			if (RecordingType == eRecordingType.Reciprocating)
+			if (RecordingType == eRecordingType.Bars)
 			{
 				prompt = "Autostop Bar Count";
 			}

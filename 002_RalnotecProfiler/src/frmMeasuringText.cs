@@ -165,7 +165,7 @@ namespace Ralnotec.Profiler
             txtCurrent.Text = clsHelpers.MillimetresToDisplacementString(0.0);
             txtMax.Text = clsHelpers.MillimetresToDisplacementString(0.0);
 
-            if (_frmMain.FrmMeasurementSetup.RecordingType == eRecordingType.Bar)
+            if (_frmMain.FrmMeasurementSetup.RecordingType == eRecordingType.Bars)
             {
                 lblBarCount.Visible = true;
                 txtBarCount.Visible = true;
@@ -436,13 +436,13 @@ namespace Ralnotec.Profiler
 
             if (_displayMode == eDisplayMode.Chart)
             {
-                if (_frmMain.FrmMeasurementSetup.RecordingType == eRecordingType.Shape)
+                if (_frmMain.FrmMeasurementSetup.RecordingType == eRecordingType.Continuous)
                 {
                     DrawShapeChart(_frmMain.SensorRecorder);
                     return;
                 }
 
-                if (_frmMain.FrmMeasurementSetup.RecordingType == eRecordingType.Bar)
+                if (_frmMain.FrmMeasurementSetup.RecordingType == eRecordingType.Bars)
                 {
                     DrawBarChart(_frmMain.SensorRecorder);
                     return;
@@ -522,7 +522,7 @@ namespace Ralnotec.Profiler
 
             // For bar recordings with no stored bars, the bars are filled in from the detector's
             // list before review.
-            if(_frmMain.SensorRecorder.DeviceRecording.RecordingType == eRecordingType.Bar && _frmMain.SensorRecorder.DeviceRecording.Bars.Count == 0)
+            if(_frmMain.SensorRecorder.DeviceRecording.RecordingType == eRecordingType.Bars && _frmMain.SensorRecorder.DeviceRecording.Bars.Count == 0)
             {
                 DatabaseHelper dbHelper = new DatabaseHelper();
                 dbHelper.PopulateBarDataFromBarDetector(_frmMain.SensorRecorder.DeviceRecording, _frmMain.SensorRecorder.BarList);

@@ -62,7 +62,7 @@ namespace Ralnotec.Profiler
                 // Returning inside the try still runs the finally block and the final
                 // UpdateStatsFields, so the fields keep "N/A".
                 if (_deviceRecording == null) return;
-                if (_deviceRecording.RecordingType != eRecordingType.Bar) return;
+                if (_deviceRecording.RecordingType != eRecordingType.Bars) return;
                 results = CalculateBarStats(_deviceRecording, barGroupSize);
             }
             catch (Exception ex)

@@ -96,7 +96,7 @@ namespace Ralnotec.Profiler
                 step = 3;
                 // Only ContinuousVibration gets the distance layout. Every other recording type is
                 // shown as a bar recording.
-                if (_deviceRecording.RecordingType == eRecordingType.ContinuousVibration)
+                if (_deviceRecording.RecordingType == eRecordingType.Continuous)
                 {
                     // ContVib recordings display "Distance", not "Bars"
                     lblCircumference.Text = "Distance:";
@@ -245,7 +245,7 @@ namespace Ralnotec.Profiler
             txtNotes.Visible = false;
 
             // shown/hidden bar recording fields according to recording type
-            if (_deviceRecording != null && _deviceRecording.RecordingType == eRecordingType.ContinuousVibration)
+            if (_deviceRecording != null && _deviceRecording.RecordingType == eRecordingType.Continuous)
             {
                 lblCircumference.Text = "Distance:";
                 lblMBTB.Visible = false;

@@ -99,6 +99,11 @@ namespace Ralnotec.Profiler
             Reset();
         }
 
+        public void FinaliseRecording()
+        {
+
+        }
+
         public override void Reset()
         {
             // Reset always leaves one empty bar in the list, so BarList.Count == 1 means no full

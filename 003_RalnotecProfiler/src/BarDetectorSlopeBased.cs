@@ -29,6 +29,11 @@ namespace Ralnotec.Profiler
             Reset();
         }
 
+        public void FinaliseRecording()
+        {
+
+        }
+
         public override BarDetectorSampleState AddSample(Sample newSample)
         {
             bool bDebug = false;

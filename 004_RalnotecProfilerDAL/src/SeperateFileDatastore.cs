@@ -37,7 +37,7 @@ namespace Ralnotec.Profiler.DAL
 			get {
 				// Every recording file lives in this folder; GetRecordingFilelist lists everything
 				// found here.
-				var dataFolder = Path.Combine(_dataPath, "Ralnotec\\Data");
+				var dataFolder = Path.Combine(Path.Combine(_dataPath, "Ralnotec"), "Data");
 
 				return dataFolder;
 			}
@@ -85,7 +85,7 @@ namespace Ralnotec.Profiler.DAL
 			// The getter creates the Settings folder as a side effect, so reading the name alone
 			// can touch the card.
 			get {
-				var dataFolder = Path.Combine(_dataPath, "Ralnotec\\Settings");
+				var dataFolder = Path.Combine(Path.Combine(_dataPath, "Ralnotec"), "Settings");
 				var settingsDirectory = new DirectoryInfo(dataFolder);
 				if (!settingsDirectory.Exists)
 					settingsDirectory.Create();
@@ -101,7 +101,7 @@ namespace Ralnotec.Profiler.DAL
 		{
 			get 
 			{
-				var dataFolder = Path.Combine(_dataPath, "Ralnotec\\Settings");
+				var dataFolder = Path.Combine(Path.Combine(_dataPath, "Ralnotec"), "Settings");
 				var settingsDirectory = new DirectoryInfo(dataFolder);
 				if (!settingsDirectory.Exists)
 					settingsDirectory.Create();
@@ -117,7 +117,7 @@ namespace Ralnotec.Profiler.DAL
 		{
 			get
 			{
-				var dataFolder = Path.Combine(_dataPath, "Ralnotec\\Settings");
+				var dataFolder = Path.Combine(Path.Combine(_dataPath, "Ralnotec"), "Settings");
 				var settingsDirectory = new DirectoryInfo(dataFolder);
 				if (!settingsDirectory.Exists)
 					settingsDirectory.Create();

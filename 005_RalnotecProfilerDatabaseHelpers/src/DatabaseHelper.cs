@@ -18,7 +18,7 @@ namespace Ralnotec.Profiler.DatabaseHelpers
             {
                 return;
             }
-            if (deviceRecording.RecordingType != eRecordingType.Drilldown)
+            if (deviceRecording.RecordingType != eRecordingType.Bars)
             {
                 return;
             }
@@ -35,14 +35,14 @@ namespace Ralnotec.Profiler.DatabaseHelpers
             PopulateBarDataFromBarDetector(deviceRecording, barDetector.BarListCompletedOnly);
         }
 
-        public void PopulateBarDataFromBarDetector(DeviceRecording deviceRecording, List<Ralnotec.Profiler.BarDetector.Bar> barList)
+        public void PopulateBarDataFromBarDetector(DeviceRecording deviceRecording, List<Ralnotec.Profiler.Bar> barList)
         {
             // Existing bars are replaced, not appended to, and Sequence follows the order of
             // barList, starting at 0.
             deviceRecording.Bars = new List<Ralnotec.Profiler.DAL.Bar>();
             for (int i = 0; i < barList.Count; i++)
             {
-                Ralnotec.Profiler.BarDetector.Bar barDetectorBar = barList[i];
+                Ralnotec.Profiler.Bar barDetectorBar = barList[i];
                 Ralnotec.Profiler.DAL.Bar bar = new Ralnotec.Profiler.DAL.Bar();
                 bar.Sequence = i;
                 // This assumes every bar holds at least one sample. An empty SampleList would
@@ -114,7 +114,7 @@ namespace Ralnotec.Profiler.DatabaseHelpers
 
                 // Only drilldown recordings that were saved without bars get them rebuilt from
                 // their samples. Bars that were loaded from the file are kept as they are.
-                if ((deviceRecording.RecordingType == eRecordingType.Drilldown) && (deviceRecording.Bars.Count == 0))
+                if ((deviceRecording.RecordingType == eRecordingType.Bars) && (deviceRecording.Bars.Count == 0))
                 {
                     PopulateBarDataFromRecordingData(deviceRecording);
                 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using OpenNETCF.Diagnostics;
+using EventLog = OpenNETCF.Diagnostics.EventLog;
 
 namespace Ralnotec.Profiler.ErrorLogger
 {
@@ -50,7 +51,7 @@ namespace Ralnotec.Profiler.ErrorLogger
 
                 // The path ends with a separator as the note above requires; it has no leading
                 // backslash, so it resolves from the current directory.
-                string logDir = "Storage Card\\Ralnotec\\Logs\\";
+                string logDir = Path.Combine(Path.Combine("Storage Card", "Ralnotec"), "Logs") + Path.DirectorySeparatorChar;
                 Directory.CreateDirectory(logDir);
 
                 DateTime time = DateTime.Now;

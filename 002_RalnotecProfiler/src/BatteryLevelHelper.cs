@@ -70,6 +70,7 @@ namespace Ralnotec.Profiler
     /// <summary>
     /// C# equivalent for WinCE structure defined in PM.h. Although it cant be seen from documentation, this structure only works after they added the extended fields introduced in SYSTEM_POWER_STATUS_EX
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class SYSTEM_POWER_STATUS_EX2
     {       
         /// <summary>
@@ -108,6 +109,7 @@ namespace Ralnotec.Profiler
     /// Same leading fields as SYSTEM_POWER_STATUS_EX2, in the same order and widths as the native
     /// structure.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class SYSTEM_POWER_STATUS_EX
     {
         public byte ACLineStatus;             // AC line status
@@ -224,7 +226,7 @@ namespace Ralnotec.Profiler
         {
             // The config file is the manifest module name plus ".config" in the assembly's
             // directory. For example, Profiler.exe reads Profiler.exe.config.
-            string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
             string configFileName = System.IO.Path.Combine(path, System.Reflection.Assembly.GetExecutingAssembly().ManifestModule.Name + ".config");
 

@@ -3,7 +3,7 @@
 using System;
 using System.Windows.Forms;
 
-using HAL;
+using Ralnotec.Profiler.HAL;
 using Ralnotec.Profiler.DAL;
 
 #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
@@ -33,7 +34,7 @@ namespace Ralnotec.Profiler
         public frmMeasureBargraph FrmMeasuringBargraph;
         public frmMeasureReview FrmMeasureReview;
         public frmSaveMeasurement FrmSaveMeasurement;
-        public frmMeasurementTree FrmMeasurementTree;
+        public frmMeasurementList FrmMeasurementTree;
 
 	    public Recorder SensorRecorder;
 
@@ -92,11 +93,18 @@ namespace Ralnotec.Profiler
             FrmMeasuringBargraph = new frmMeasureBargraph(this);
             FrmMeasureReview = new frmMeasureReview(this);
             FrmSaveMeasurement = new frmSaveMeasurement(this);
-            FrmMeasurementTree = new frmMeasurementTree(this);
+            FrmMeasurementTree = new frmMeasurementList(this);
 
             DatabaseInterface.LoadMachines();
             DatabaseInterface.LoadNotes();
             DatabaseInterface.LoadDeviceUsers();
+
+            // Recordings saved in earlier runs are read in the background, so that the home screen
+            // shows at once.
+            _databaseLoaderBackgroundWorker = new BackgroundWorker();
+            _databaseLoaderBackgroundWorker.DoWork += DatabaseLoaderDoWork;
+            _databaseLoaderBackgroundWorker.RunWorkerCompleted += DatabaseLoaderCompleted;
+            _databaseLoaderBackgroundWorker.RunWorkerAsync();
 
             Cursor.Current = Cursors.Default;
             Cursor.Show();
@@ -110,6 +118,32 @@ namespace Ralnotec.Profiler
             _initialFirmwareCheckTimer.Tick += InitialFirmwareCheckTimerExpired;
             _initialFirmwareCheckTimer.Interval = 1000;
             _initialFirmwareCheckTimer.Enabled = true;
+        }
+
+        private void DatabaseLoaderDoWork(object sender, DoWorkEventArgs e)
+        {
+            e.Result = new DatabaseHelper().LoadRecordings(DatabaseInterface);
+        }
+
+        /// <summary>
+        /// Each file that failed to load is logged; the list is refreshed if it is already shown.
+        /// </summary>
+        private void DatabaseLoaderCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            DatabaseHasBeenLoaded = true;
+            if (e.Error != null)
+            {
+                ErrorLogger.ErrorLogger.Instance.WriteLogEntry("Loading recordings failed", e.Error);
+                return;
+            }
+            foreach (string error in (List<string>)e.Result)
+            {
+                ErrorLogger.ErrorLogger.Instance.WriteLogEntry(error);
+            }
+            if (FrmMeasurementTree.Visible)
+            {
+                FrmMeasurementTree.RefreshList();
+            }
         }
 
         #endregion
@@ -486,7 +520,7 @@ namespace Ralnotec.Profiler
             // folder; a missing file throws, and the callers catch that and report it.
             string imageFilename = _hardwareInterface.LatestImageFilename;
 
-            string appFolder = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string appFolder = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             imageFilename = Path.Combine(appFolder, imageFilename);
 
             FileInfo imageFile = new FileInfo(imageFilename);
@@ -603,7 +637,7 @@ namespace Ralnotec.Profiler
            // The path is relative, with no leading backslash; Path.Combine keeps it that way for
            // the folder and file paths below.
            string storageCardPath = @"Storage Card";
-            string settingsFolderPath = Path.Combine(storageCardPath, @"Ralnotec\Settings");
+            string settingsFolderPath = Path.Combine(Path.Combine(storageCardPath, "Ralnotec"), "Settings");
             DirectoryInfo settingsFolder = new DirectoryInfo(settingsFolderPath);
             if (!settingsFolder.Exists)
             {

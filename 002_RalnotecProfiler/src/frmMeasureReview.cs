@@ -812,7 +812,7 @@ namespace Ralnotec.Profiler
             }
             else if (recording.Recording.RecordingType == eRecordingType.Bars)
             {
-                List<Bar> barlist = recording.Recording.Bars;
+                List<DAL.Bar> barlist = recording.Recording.Bars;
                 double totalAngle = 0;
                 if (barlist.Count > 0)
                 {
@@ -831,7 +831,7 @@ namespace Ralnotec.Profiler
                 List<double> angles = new List<double>();
                 List<double> displacements = new List<double>();
                 // for each bar, starting from the first bar...
-                foreach (Bar bar in barlist)
+                foreach (DAL.Bar bar in barlist)
                 {
                     angles.Add(bar.StartPos);
                     displacements.Add(bar.MaxDispl - 0.01);

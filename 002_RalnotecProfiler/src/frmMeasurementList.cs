@@ -132,6 +132,17 @@ namespace Ralnotec.Profiler
             _frmMain.FrmMeasureReview.ShowRecording(dr, this);
         }
 
+        /// <summary>
+        /// The ID column of the grid's current row; Guid.Empty when no row is current.
+        /// </summary>
+        public Guid GetSelectedRecordID()
+        {
+            int row = dgList.CurrentRowIndex;
+            if (row < 0 || row >= table.Rows.Count) return Guid.Empty;
+
+            return new Guid(table.Rows[row]["ID"].ToString());
+        }
+
         private void imView_Click(object sender, EventArgs e)
         {
             _frmMain.PlayTapSound();

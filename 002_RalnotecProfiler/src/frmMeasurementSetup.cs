@@ -256,9 +256,11 @@ namespace Ralnotec.Profiler
 		private string OpenRecordingFile()
 		{
 			string errorMsg = "";
-            OpenFileDialog dlg = new OpenFileDialog();
+            FileDialog.OpenFileDialog dlg = new FileDialog.OpenFileDialog();
             dlg.Filter = "*" + DeviceRecordingSerializer.FileExtension;
-            dlg.CurrentDirectory = @"\\" + SeperateFileDatastore.RootDataFolder;
+            // The data folder is the relative path the datastore itself uses, so the dialog looks in
+            // the same folder on every system (a "\\" prefix names no folder on Linux).
+            dlg.CurrentDirectory = SeperateFileDatastore.RootDataFolder;
             if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				string file = dlg.SelectedFile;

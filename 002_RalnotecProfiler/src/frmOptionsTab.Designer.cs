@@ -966,9 +966,9 @@ namespace Ralnotec.Profiler
         {
             System.IO.FileInfo recordingFile = null;
 
-            OpenFileDialog saveFileDialog = new OpenFileDialog();
+            FileDialog.OpenFileDialog saveFileDialog = new FileDialog.OpenFileDialog();
             saveFileDialog.Filter = "*" + _frmMain.HardwareInterface.FirmwareFileExtension;
-            System.String strExecPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            System.String strExecPath = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             saveFileDialog.CurrentDirectory = strExecPath;
 
             // Show the dialog...
@@ -1051,7 +1051,7 @@ namespace Ralnotec.Profiler
             // Set it on the Sensor....
             try
             {
-                Ralnotec.Profiler.HAL.IHardwareInterface sensor = _frmMain.SensorInterface;
+                Ralnotec.Profiler.IHardwareInterface sensor = _frmMain.SensorInterface;
                 sensor.SetSerialAndHardwareRevision(serialNumber, hwVersion.Major, hwVersion.Minor);
                 txtModuleSerialNumber.Text = serialNumber.ToString();
                 txtHardwareVersion.Text = hwVersion.ToString();

@@ -108,7 +108,7 @@ namespace Ralnotec.Profiler
             // Normal hides the label. Any other status plays the error sound and shows the label,
             // but only Alarm and Warning set its text and colour. When the percentage is null, the
             // text reads "Low".
-            if (BatteryLevelHelper.BatteryStatus.Normal == batteryStatus)
+            if (BatteryLevelHelper.BatteryStatus.OK == batteryStatus)
             {
                 // hide the battery allert label
                 lblBatteryWarning.Visible = false;

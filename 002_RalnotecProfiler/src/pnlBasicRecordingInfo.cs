@@ -129,7 +129,7 @@ namespace Ralnotec.Profiler
                         // calculate and update the MBTB and TIR details
                         // the calculations for these are in the DeviceRecording class as they're also used for the recording export function
 
-                        Bar startBar, stopBar;   // used in TIR/MBTB calculations
+                        DAL.Bar startBar, stopBar;   // used in TIR/MBTB calculations
                        
                         // Calculate MaxBar-to-Bar
                         Int32 barA, barB;   // used for MBTB calculations

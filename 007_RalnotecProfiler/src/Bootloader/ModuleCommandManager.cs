@@ -75,23 +75,11 @@ namespace Ralnotec.Profiler.Bootloader
                 if (_moduleFirmwareVersion == null || _moduleFirmwareVersion != value)
                 {
                     _moduleFirmwareVersion = value;
+                    getDataCommandString = null;
                     Version v400 = new Version("4.0.0");
-                    // Firmware 4.0.0 and later replies to 'D' with 14 bytes; earlier firmware
-                    // replies with 8.
+                    // Firmware 4.0.0 and later replies to 'D' with 8 bytes; earlier firmware
+                    // replies with 14.
                     if (_moduleFirmwareVersion >= v400)
-                    {
-                        _commandSettings.Remove(ModuleCommand.GetPositionAndDisplacement);
-                        _commandSettings.Add(ModuleCommand.GetPositionAndDisplacement,
-                                                new CommandSettings
-                                                {
-                                                    ModuleCommand = ModuleCommand.GetPositionAndDisplacement,
-                                                    CommandCode = Convert.ToByte('D'),
-                                                    HasParameters = false,
-                                                    ResponseLength = 14
-                                                });
-
-                    }
-                    else
                     {
                         _commandSettings.Remove(ModuleCommand.GetPositionAndDisplacement);
                         _commandSettings.Add(ModuleCommand.GetPositionAndDisplacement,
@@ -104,13 +92,26 @@ namespace Ralnotec.Profiler.Bootloader
                                                 });
 
                     }
+                    else
+                    {
+                        _commandSettings.Remove(ModuleCommand.GetPositionAndDisplacement);
+                        _commandSettings.Add(ModuleCommand.GetPositionAndDisplacement,
+                                                new CommandSettings
+                                                {
+                                                    ModuleCommand = ModuleCommand.GetPositionAndDisplacement,
+                                                    CommandCode = Convert.ToByte('D'),
+                                                    HasParameters = false,
+                                                    ResponseLength = 14
+                                                });
+
+                    }
                 }
 
             }
         }
         /// <summary>
-        /// Cached by SendGetDataCommand on its first call. A later firmware version change does not
-        /// refresh it, so the version must be set before the first get-data call.
+        /// Cached by SendGetDataCommand on its first call, and dropped when the firmware version
+        /// changes, so that the next get-data call picks up the new response length.
         /// </summary>
         private List<byte> getDataCommandString;
         private CommandSettings getDataCommandSetting;

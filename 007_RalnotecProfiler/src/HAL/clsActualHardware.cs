@@ -402,6 +402,8 @@ namespace Ralnotec.Profiler.HAL
                 {
                     throw new MicroFirmwareResponseException( "Unexpected response when updating Hardware Serial & Revision: " + ByteHelpers.ByteHelpers.ByteListToString( retList ) );
                 }
+				// invalidate the cached version details so the next read gets the new values
+				_firmwareVersion = null;
 
                 Debug.WriteLine("SetSerialAndHardwareRevision completed OK, elapsed = " + sw.ElapsedMilliseconds + " msec" );
             }
@@ -783,9 +785,8 @@ namespace Ralnotec.Profiler.HAL
 		{
 			try
 			{
-				if ( !TotalPowerDown((ushort)delayMsec )) { /* no-op */ }
-
-				throw new ApplicationException("Total Power Down request did not succeed");
+				if ( !TotalPowerDown((ushort)delayMsec ))
+					throw new ApplicationException("Total Power Down request did not succeed");
 			}
 			catch ( Exception ex ) 
 			{

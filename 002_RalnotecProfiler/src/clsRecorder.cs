@@ -320,6 +320,8 @@ namespace Ralnotec.Profiler
 
                 try
                 {
+                    // The live display reads the point list and the bar detector from other threads.
+                    lock (this)
                     foreach (SensorSample sample in _sensorResponse.SensorDataList)
                     {
                         // After a stop request, samples are kept only when the buffer is set to be

@@ -211,7 +211,8 @@ namespace Ralnotec.Profiler
 			}
 			else if(this.rdoBarsSegments.Checked == true && this.rdoAutoStop.Checked == true)
 			{
-				if (Convert.ToInt32(this.btnAutostopAfter.Text) == 0)
+				int barCount;
+				if (!int.TryParse(this.btnAutostopAfter.Text, out barCount) || barCount == 0)
 				{
 					errorMsg = "Enter the number of Bars to stop after";
 				}

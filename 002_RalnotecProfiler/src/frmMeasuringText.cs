@@ -179,7 +179,7 @@ namespace Ralnotec.Profiler
         }
 
         /// <summary>
-        /// Clears the display, starts the UI refresh thread, and then asks the recorder to start.
+        /// Clears the display, asks the recorder to start, and then starts the UI refresh thread.
         /// Does nothing unless the recorder is Idle.
         /// </summary>
         private void StartRecording()
@@ -205,6 +205,9 @@ namespace Ralnotec.Profiler
             // The first speed reading appears only after kSpeedUpdateMsec (500 ms) has elapsed.
             _nextSpeedUpdateMsec = kSpeedUpdateMsec;
 
+            //Start the recording in a separate thread, before the display thread that needs its Recording state.
+            _frmMain.SensorRecorder.StartRecording(_recordingArgs);
+
             //Start the background thread periodically updating the on-screen display. We can't do
             //this from the handler for the Recorder's ProgressUpdate event as that happens in a 
             //background thread and all ALL manipulation of Device Controls must be on the main thread.
@@ -215,9 +218,6 @@ namespace Ralnotec.Profiler
             _stopDisplayUpdateThread = false;
             _displayUpdateThread = new Thread(UpdateDisplayThread);
             _displayUpdateThread.Start();
-
-            //Start the recording in a separate thread.
-            _frmMain.SensorRecorder.StartRecording(_recordingArgs);
         }
 
         /// <summary>
@@ -246,7 +246,8 @@ namespace Ralnotec.Profiler
                     _progressUpdateValues.SampleDisplacement = _frmMain.SensorRecorder.LatestDisplacement;
                     _progressUpdateValues.RecordingMinDisplacement = _frmMain.SensorRecorder.MinDisplacement;
                     _progressUpdateValues.RecordingMaxDisplacement = _frmMain.SensorRecorder.MaxDisplacement;
-                    _progressUpdateValues.BarCount = _frmMain.SensorRecorder.CompleteBarCount;
+                    lock (_frmMain.SensorRecorder)
+                        _progressUpdateValues.BarCount = _frmMain.SensorRecorder.CompleteBarCount;
                     _progressUpdateValues.RecordingException = _frmMain.SensorRecorder.LastException;
                     _progressUpdateValues.RemainingSamples = _frmMain.SensorRecorder.WaitingSampleCount;
                     // Invoke blocks until the handler has run on the UI thread. The WaitOne that
@@ -267,6 +268,8 @@ namespace Ralnotec.Profiler
         /// </summary>
         private void UpdateDisplayHandler(object sender, EventArgs e)
         {
+            // The recorder's reader thread adds to the lists read here while it holds this lock.
+            lock (_frmMain.SensorRecorder)
             switch(_displayMode)
             {
 
@@ -489,7 +492,7 @@ namespace Ralnotec.Profiler
             if (_frmMain.SensorRecorder.RecordingState == eRecordingState.Idle)
             {
                 _frmMain.PlayBackSound();
-                _frmMain.FrmMeasurementSetup.Show();
+                _frmMain.FrmMeasurementSetup.ShowForm();
             }
         }
 

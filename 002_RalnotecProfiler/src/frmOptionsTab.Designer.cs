@@ -833,6 +833,7 @@ namespace Ralnotec.Profiler
 
             _frmMain.PlayOKSound();
             _frmMain.Show();
+            Hide();
         }
 
         private void btnSamplesDelayMsec_Click(object sender, EventArgs e)
@@ -863,7 +864,7 @@ namespace Ralnotec.Profiler
                     break;
             }
 
-            frmKeyboardNumericInput frmKeyboard = new frmKeyboardNumericInput(_frmMain, title, btnWheelDiameter.Text, false);
+            frmKeyboardNumericInput frmKeyboard = new frmKeyboardNumericInput(_frmMain, title, btnWheelDiameter.Text, true);
             if (frmKeyboard.ShowDialog() == DialogResult.OK)
             {
                 btnWheelDiameter.Text = frmKeyboard.Value;

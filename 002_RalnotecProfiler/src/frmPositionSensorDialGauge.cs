@@ -173,7 +173,7 @@ namespace Ralnotec.Profiler
             frmMain.PlayBackSound();
 
             // show the previous form
-            frmMain.FrmMeasurementSetup.Show();
+            frmMain.FrmMeasurementSetup.ShowForm();
          }
 
         // "OK" button/label click event

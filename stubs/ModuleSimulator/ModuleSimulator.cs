@@ -4,7 +4,8 @@
 //   socat PTY,link=COM1,raw,echo=0 EXEC:"mono ModuleSimulator.exe [options]"
 // Options (lengths in mm):
 //   --firmware 4.1.1  --serial 1001  --revision 1.0  --flashed 4.1.1 (version after an update)
-//   --bar-width 40  --gap-width 10  --gap-depth 1.5  --bar-count 12  --runout 0.05
+//   --bar-width 40  --gap-width 2  --gap-depth 1.5  --bar-count 12  --runout 0.05
+//   (the program finds a gap only where it spans at most about 5 samples: gap <= 5 * speed / rate)
 //   --wheel-diameter 20  --wheel-slots 100 (as in the program's settings)
 //   --speed 50 (mm/s)  --rate 100 (samples/s)
 // The wheel turns at a steady speed. 'Z' sets the wheel at the leading edge of the first bar and
@@ -61,7 +62,7 @@ namespace Ralnotec.Profiler.ModuleSimulator
             Version revision = new Version(Option("revision", "1.0"));
             _revision = (byte)(revision.Major * 10 + revision.Minor);
             _barWidth = Number("bar-width", "40");
-            _gapWidth = Number("gap-width", "10");
+            _gapWidth = Number("gap-width", "2");
             _gapDepth = Number("gap-depth", "1.5");
             _barCount = (int)Number("bar-count", "12");
             _runout = Number("runout", "0.05");

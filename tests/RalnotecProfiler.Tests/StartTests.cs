@@ -33,6 +33,7 @@ namespace Ralnotec.Profiler.Tests
                 {
                     home.Close();
                     home.Dispose();
+                    ((System.Windows.Forms.Timer)Field(home, "_initialFirmwareCheckTimer")).Dispose();
                 }
             }
         }

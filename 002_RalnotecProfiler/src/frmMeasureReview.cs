@@ -65,6 +65,7 @@ namespace Ralnotec.Profiler
             try
             {
                 Show();
+                BringToFront();
 
                 if (originatingForm != null)
                 {
@@ -163,7 +164,7 @@ namespace Ralnotec.Profiler
             }
             // The main form is shown after either choice, including after the save form has been
             // opened.
-            _frmMain.Show();
+            _frmMain.ShowForm();
         }
 
         private void imSave_Click(object sender, EventArgs e)
@@ -354,7 +355,7 @@ namespace Ralnotec.Profiler
                             DatabaseHelper dbHelper = new DatabaseHelper();
                             dbHelper.PopulateBarDataFromRecordingData(_deviceRecording);
                             stage = 60;
-                            _frmMain.DatabaseInterface.AddRecording(_deviceRecording, true);
+                            _frmMain.DatabaseInterface.AddRecording(_deviceRecording);
                             barCount = _deviceRecording.Bars.Count();
                         }
                     }
@@ -622,11 +623,11 @@ namespace Ralnotec.Profiler
 
             // x zero line
             ChartHelpers.DrawHLine(_chartView, _cartesianTransform, 
-                deviceRecording.MinDisplacement, Color.Green, DashStyle.Dash);
+                clsHelpers.MillimetresToDisplacement(deviceRecording.MinDisplacement), Color.Green, DashStyle.Dash);
 
             // x limit line
             ChartHelpers.DrawHLine(_chartView, _cartesianTransform, 
-                deviceRecording.MaxDisplacement, Color.Green, DashStyle.Dash); ;
+                clsHelpers.MillimetresToDisplacement(deviceRecording.MaxDisplacement), Color.Green, DashStyle.Dash); ;
 
             // x axis
             LinearAxis abcissa = new LinearAxis(_cartesianTransform, 0);
@@ -742,9 +743,9 @@ namespace Ralnotec.Profiler
 
             _antennaTransform = ChartHelpers.InitRadialChartLayout(_chartView);
 
-            // With no samples, only the empty radial layout is drawn and the method returns before
-            // a dataset is built.
-            if (deviceRecording.RecordingSamples.Count == 0)
+            // With no samples, or a bar recording with no bars, only the empty radial layout is drawn
+            // and the method returns before a dataset is built.
+            if (deviceRecording.RecordingSamples.Count == 0 || (deviceRecording.RecordingType == eRecordingType.Bars && deviceRecording.Bars.Count == 0))
             {
                 return;
             }
@@ -823,8 +824,8 @@ namespace Ralnotec.Profiler
                 }
                 else // no bars: return null on empty dataset
                 {
-                    // With no bars, this returns null instead of a dataset. The caller passes it
-                    // straight to ChartHelpers.DrawRadialChart.
+                    // With no bars, this returns null instead of a dataset. DrawRadialChart does not
+                    // get here for a recording with no bars.
                     return null;
                 }
 

@@ -92,7 +92,7 @@ namespace Ralnotec.Profiler
         private void imgBack_Click(object sender, EventArgs e)
         {
             _frmMain.PlayBackSound();
-            _frmMain.Show();
+            _frmMain.ShowForm();
         }
 
         private void imgDelete_Click(object sender, EventArgs e)
@@ -217,6 +217,7 @@ namespace Ralnotec.Profiler
             this.dgList.Font = new System.Drawing.Font("Arial Black", 8F, System.Drawing.FontStyle.Regular);
             this.dgList.Location = new System.Drawing.Point(0, 0);
             this.dgList.Name = "dgList";
+            this.dgList.ReadOnly = true;
             this.dgList.Size = new System.Drawing.Size(238, 244);
             this.dgList.TabIndex = 8;
             this.dgList.DoubleClick += new System.EventHandler(this.dgList_DoubleClick);

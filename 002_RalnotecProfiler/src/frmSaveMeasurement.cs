@@ -40,6 +40,7 @@ namespace Ralnotec.Profiler
             _frmMain.PlayBackSound();
 
             _frmMain.FrmMeasureReview.Show();
+            Hide();
         }
 
         private void imgOK_Click(object sender, EventArgs e)
@@ -179,6 +180,7 @@ namespace Ralnotec.Profiler
             newMachineCreated = false;
 
             Show();
+            BringToFront();
         }
 
         /// <summary>

@@ -15,4 +15,4 @@ if [ ! -e COM1 ]; then
     for i in $(seq 50); do [ -e COM1 ] && break; sleep 0.1; done
 fi
 run=(env LD_PRELOAD="$root/stubs/native/bin/libptyserial.so" mono RalnotecProfiler.exe)
-if [ -z "${DISPLAY:-}" ]; then xvfb-run -a -s "-screen 0 480x400x24" "${run[@]}"; else "${run[@]}"; fi
+if [ -z "${DISPLAY:-}" ]; then xvfb-run -a -s "-screen 0 800x600x24" "${run[@]}"; else "${run[@]}"; fi

@@ -43,7 +43,7 @@ namespace Ralnotec.Profiler.Tests
         {
             Type manager = typeof(frmMain).Assembly.GetType("Ralnotec.Profiler.AppExecutionManager");
             PropertyInfo isFirst = manager.GetProperty("IsFirstInstance");
-            string name = "test-" + Guid.NewGuid();
+            string name = "StartTests.SecondInstance";
             using (IDisposable first = (IDisposable)Activator.CreateInstance(manager, name))
             using (IDisposable second = (IDisposable)Activator.CreateInstance(manager, name))
             {

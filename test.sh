@@ -5,4 +5,4 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export LC_ALL=C
 dotnet build Profiler.sln
-LD_PRELOAD="$PWD/stubs/native/bin/libptyserial.so" xvfb-run -a dotnet test Profiler.sln --no-build
+LD_PRELOAD="$PWD/stubs/native/bin/libptyserial.so" timeout 1200 xvfb-run -a dotnet test Profiler.sln --no-build

@@ -1,6 +1,7 @@
 // Stand-in for the chart library com.quinncurtis.chart2dnetcf used by the program, with only the
 // members the program calls. This file: the datasets.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace com.quinncurtis.chart2dnetcf
 {
@@ -22,33 +23,13 @@ namespace com.quinncurtis.chart2dnetcf
         /// <summary>The smallest value of dimension 0 (x) or 1 (y); 0 for an empty dataset.</summary>
         public double GetDatasetMin(int dimension)
         {
-            bool any = false;
-            double min = double.MaxValue;
-            foreach (double v in Values(dimension))
-            {
-                if (double.IsNaN(v))
-                    continue;
-                any = true;
-                if (v < min)
-                    min = v;
-            }
-            return any ? min : 0.0;
+            return Values(dimension).Where(v => !double.IsNaN(v)).DefaultIfEmpty(0.0).Min();
         }
 
         /// <summary>The largest value of dimension 0 (x) or 1 (y); 0 for an empty dataset.</summary>
         public double GetDatasetMax(int dimension)
         {
-            bool any = false;
-            double max = double.MinValue;
-            foreach (double v in Values(dimension))
-            {
-                if (double.IsNaN(v))
-                    continue;
-                any = true;
-                if (v > max)
-                    max = v;
-            }
-            return any ? max : 0.0;
+            return Values(dimension).Where(v => !double.IsNaN(v)).DefaultIfEmpty(0.0).Max();
         }
     }
 

@@ -116,9 +116,9 @@ namespace Ralnotec.Profiler.DAL
 						}
 					}
 				}
-				// Average throws when the list is empty, for example with no bars, or one bar on a
-				// partial revolution.
-				meanBarToBar = barToBarList.Average(i => i);
+				// An empty list, for example with no bars, or one bar on a partial revolution, gives
+				// 0 as the max and TIR figures do.
+				if (barToBarList.Count > 0) meanBarToBar = barToBarList.Average(i => i);
 				return meanBarToBar;
 			}
 		}

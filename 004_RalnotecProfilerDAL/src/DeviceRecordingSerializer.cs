@@ -12,10 +12,11 @@ namespace Ralnotec.Profiler.DAL
     {
         const char kSepchar = ',';
         /// <summary>
-        /// "MMMM" writes the full month name in the current culture. Reading parses with en-US, so
-        /// files written under another culture may not read back.
+        /// "MMMM" writes the full month name. Dates and numbers are written in the invariant
+        /// culture, which reads back with en-US whatever the current culture is.
         /// </summary>
         const string kDateFormat = "yyyy-MMMM-dd HH:mm:ss";
+        static readonly System.Globalization.CultureInfo kFileCulture = System.Globalization.CultureInfo.InvariantCulture;
         const string _fileExtension = ".ptr";
 
         public static string FileExtension
@@ -39,9 +40,9 @@ namespace Ralnotec.Profiler.DAL
             StreamWriter.WriteLine("MachineName" + kSepchar + recording.MachineName);
             StreamWriter.WriteLine("FolderName" + kSepchar + recording.FolderName);
 
-            StreamWriter.WriteLine("RecordingDatetimeStart" + kSepchar + recording.RecordingDatetimeStart.ToString(kDateFormat));
-            StreamWriter.WriteLine("RecordingDatetimeEnd" + kSepchar + recording.RecordingDatetimeEnd.ToString(kDateFormat));
-            StreamWriter.WriteLine("RecordingDatetimeCreated" + kSepchar + recording.RecordingDatetimeCreated.ToString(kDateFormat));
+            StreamWriter.WriteLine("RecordingDatetimeStart" + kSepchar + recording.RecordingDatetimeStart.ToString(kDateFormat, kFileCulture));
+            StreamWriter.WriteLine("RecordingDatetimeEnd" + kSepchar + recording.RecordingDatetimeEnd.ToString(kDateFormat, kFileCulture));
+            StreamWriter.WriteLine("RecordingDatetimeCreated" + kSepchar + recording.RecordingDatetimeCreated.ToString(kDateFormat, kFileCulture));
 
             StreamWriter.WriteLine("RecordingGroupID" + kSepchar + recording.RecordingGroupID);
 
@@ -49,7 +50,7 @@ namespace Ralnotec.Profiler.DAL
             // the DeviceRecording default.
             if (recording.RecordingDatetimeLastSaved != null)
             {
-                StreamWriter.WriteLine("RecordingDatetimeLastSaved" + kSepchar + ((DateTime) recording.RecordingDatetimeLastSaved).ToString(kDateFormat));
+                StreamWriter.WriteLine("RecordingDatetimeLastSaved" + kSepchar + ((DateTime) recording.RecordingDatetimeLastSaved).ToString(kDateFormat, kFileCulture));
             }
 
             StreamWriter.WriteLine("RecordingNotes" + kSepchar + recording.RecordingNotes);
@@ -60,10 +61,10 @@ namespace Ralnotec.Profiler.DAL
             StreamWriter.WriteLine("AutostopBarCount" + kSepchar + recording.AutostopBarCount);
             // A null nullable writes as an empty value, for example "AutostopCircumference,". The
             // reader turns an empty value back into null.
-            StreamWriter.WriteLine("AutostopCircumference" + kSepchar + recording.AutostopCircumference);
+            StreamWriter.WriteLine("AutostopCircumference" + kSepchar + Convert.ToString(recording.AutostopCircumference, kFileCulture));
             StreamWriter.WriteLine("RecordedSingleRevolution" + kSepchar + (recording.MeasuredExactlyOneRevolution ? "Y" : "N"));
-            StreamWriter.WriteLine("MinSensorDisplacement" + kSepchar + recording.MinSensorDisplacement);
-            StreamWriter.WriteLine("MaxSensorDisplacement" + kSepchar + recording.MaxSensorDisplacement);
+            StreamWriter.WriteLine("MinSensorDisplacement" + kSepchar + recording.MinSensorDisplacement.ToString(kFileCulture));
+            StreamWriter.WriteLine("MaxSensorDisplacement" + kSepchar + recording.MaxSensorDisplacement.ToString(kFileCulture));
 
             StreamWriter.WriteLine("Bars" + kSepchar + recording.Bars.Count);
             StreamWriter.WriteLine("Samples" + kSepchar + recording.RecordingSamples.Count);
@@ -71,13 +72,13 @@ namespace Ralnotec.Profiler.DAL
             foreach (Bar bar in recording.Bars)
             {
                 // Each row ends with a trailing comma, so splitting gives one extra empty field
-                // that the reader ignores. Numbers use the current culture, so a comma decimal
-                // separator would shift the fields.
-                StreamWriter.WriteLine("Bar" + kSepchar + bar.Sequence + kSepchar + bar.StartPos + kSepchar + bar.EndPos + kSepchar + bar.MinDispl + kSepchar + bar.MaxDispl + kSepchar);
+                // that the reader ignores. Numbers use the file culture, so a comma decimal
+                // separator never shifts the fields.
+                StreamWriter.WriteLine("Bar" + kSepchar + bar.Sequence + kSepchar + bar.StartPos.ToString(kFileCulture) + kSepchar + bar.EndPos.ToString(kFileCulture) + kSepchar + bar.MinDispl.ToString(kFileCulture) + kSepchar + bar.MaxDispl.ToString(kFileCulture) + kSepchar);
             }
             foreach (Sample sample in recording.RecordingSamples)
             {
-                StreamWriter.WriteLine("Sample" + kSepchar + sample.Position + kSepchar + sample.Displacement + kSepchar);
+                StreamWriter.WriteLine("Sample" + kSepchar + sample.Position.ToString(kFileCulture) + kSepchar + sample.Displacement.ToString(kFileCulture) + kSepchar);
             }
         }
 

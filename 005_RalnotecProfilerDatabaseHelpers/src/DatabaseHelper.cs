@@ -84,7 +84,7 @@ namespace Ralnotec.Profiler.DatabaseHelpers
             FileStream fs = null;
             try
             {
-                fs = new FileStream(fileInfo.FullName, FileMode.Open);
+                fs = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read);
                 if (timingActive) Debug.WriteLine("......LoadRecordings - Open File " + fileInfo.FullName + " took: " + watch.Elapsed + " sec");
                 if (fileInfo.Extension.ToLower() == ".xml")
                 {

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using Ralnotec.Profiler.BarDetector;
 using Ralnotec.Profiler.DAL;
@@ -55,6 +57,71 @@ namespace Ralnotec.Profiler.Tests
                 Assert.Equal(recording.Bars.Count, loaded.Bars.Count);
                 Assert.Equal(recording.Bars.Select(b => b.StartPos), loaded.Bars.Select(b => b.StartPos));
             }
+        }
+
+        /// <summary>
+        /// Saves the recording while the current culture is German, then loads it back through the
+        /// loader of the Files screen and returns it.
+        /// </summary>
+        private static DeviceRecording SaveAndLoadUnderGermanCulture(DeviceRecording recording)
+        {
+            SeperateFileDatastore store = new SeperateFileDatastore();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            store.AddRecording(recording, true);
+            Assert.Empty(new DatabaseHelper().LoadRecordings(store));
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            return store.FindRecording(recording.ID);
+        }
+
+        [Fact]
+        public void RecordingSavedUnderAnotherLanguageLoadsBack()
+        {
+            using (new TestFolder())
+            {
+                DateTime start = new DateTime(2026, 3, 5, 14, 7, 9);
+                DeviceRecording loaded = SaveAndLoadUnderGermanCulture(new DeviceRecording { RecordingDatetimeStart = start });
+
+                Assert.Equal(start, loaded.RecordingDatetimeStart);
+            }
+        }
+
+        [Fact]
+        public void MeasurementsSavedUnderACommaDecimalCultureReadBackTheSame()
+        {
+            using (new TestFolder())
+            {
+                DeviceRecording recording = new DeviceRecording { RecordingType = eRecordingType.Bars, MaxSensorDisplacement = 1.25 };
+                recording.RecordingSamples.AddRange(BarProfile(2));
+                new DatabaseHelper().PopulateBarDataFromRecordingData(recording);
+                DeviceRecording loaded = SaveAndLoadUnderGermanCulture(recording);
+
+                Assert.Equal(1.25, loaded.MaxSensorDisplacement);
+                Assert.Equal(recording.RecordingSamples.Select(s => s.Position), loaded.RecordingSamples.Select(s => s.Position));
+                Assert.Equal(recording.Bars.Select(b => b.EndPos), loaded.Bars.Select(b => b.EndPos));
+            }
+        }
+
+        [Fact]
+        public void RecordingHeldOpenForReadingStillLoads()
+        {
+            using (new TestFolder())
+            {
+                SeperateFileDatastore store = new SeperateFileDatastore();
+                store.AddRecording(new DeviceRecording(), true);
+                string file = Directory.GetFiles(SeperateFileDatastore.RootDataFolder).Single();
+
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    Assert.Empty(new DatabaseHelper().LoadRecordings(store));
+            }
+        }
+
+        [Fact]
+        public void MeanBarToBarOfOneBarOnAPartialRevolutionIsZero()
+        {
+            DeviceRecording recording = new DeviceRecording { RecordingType = eRecordingType.Bars };
+            recording.Bars.Add(new DAL.Bar { MaxDispl = 0.2 });
+
+            Assert.Equal(0, recording.MeanBarToBar);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Ralnotec.Profiler.DAL
         /// Both stores are static, so every instance shares the same in-memory lists; a load
         /// through one instance is seen by all.
         /// </summary>
-        static private DeviceRecordingDatastore _deviceRecordingDatastore;
+        static private DeviceRecordingDatastore _deviceRecordingDatastore = new DeviceRecordingDatastore();
         static private DeviceMachineDatastore _deviceMachineDatastore;
 
       
@@ -76,10 +76,11 @@ namespace Ralnotec.Profiler.DAL
             {
                 XmlSerializer s = new XmlSerializer(typeof(DeviceMachineDatastore));
                 // FileMode.Open needs the file to exist, and the check above ensures it does.
-                // Malformed XML makes Deserialize throw before the stream is closed.
-                FileStream fs = new FileStream(machineDatastoreFileName, FileMode.Open);
-                _deviceMachineDatastore = (DeviceMachineDatastore)s.Deserialize(fs);
-                fs.Close();
+                // The stream is closed even when malformed XML makes Deserialize throw.
+                using (FileStream fs = new FileStream(machineDatastoreFileName, FileMode.Open))
+                {
+                    _deviceMachineDatastore = (DeviceMachineDatastore)s.Deserialize(fs);
+                }
             }
 
         }
@@ -142,12 +143,12 @@ namespace Ralnotec.Profiler.DAL
         }
 
         /// <summary>
-        /// Removing any recording with the same ID first keeps IDs unique in the list.
-        /// DeleteRecording always saves, so the file is written even when WriteToFile is false.
+        /// Removing any recording with the same ID first keeps IDs unique in the list. The file is
+        /// written only when WriteToFile is true.
         /// </summary>
         public void AddRecording(DeviceRecording deviceRecording, bool WriteToFile)
         {
-            DeleteRecording(deviceRecording.ID);
+            _deviceRecordingDatastore.Recordings.Remove(FindRecording(deviceRecording.ID));
 
             _deviceRecordingDatastore.Recordings.Add(deviceRecording);
 
@@ -246,9 +247,9 @@ namespace Ralnotec.Profiler.DAL
             foreach (DeviceRecording dRec in GetRecordings())
             {
                 dr = dt.NewRow();
-                // Date and time are joined with no separator and in the current culture, so this
-                // column is for display, not for parsing.
-                dr["Date"] = dRec.RecordingDatetimeCreated.ToShortDateString() + dRec.RecordingDatetimeCreated.ToShortTimeString();
+                // Date and time are joined with a space and in the current culture, so this column
+                // is for display, not for parsing.
+                dr["Date"] = dRec.RecordingDatetimeCreated.ToShortDateString() + " " + dRec.RecordingDatetimeCreated.ToShortTimeString();
                 dr["Folder"] = dRec.FolderName;
                 dr["Machine"] = dRec.MachineName;
                 dr["ID"] = dRec.ID;

@@ -125,6 +125,25 @@ namespace Ralnotec.Profiler.Tests
         }
 
         [Fact]
+        public void RecordingAddedAgainWithoutWritingLeavesTheSavedFile()
+        {
+            SingleFileDatastore store = new SingleFileDatastore();
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RecordingDatastore.xml");
+            try
+            {
+                DeviceRecording recording = new DeviceRecording { MachineName = "Press 7" };
+                store.AddRecording(recording, true);
+                store.AddRecording(new DeviceRecording { ID = recording.ID, MachineName = "Press 8" }, false);
+
+                Assert.Contains("Press 7", File.ReadAllText(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void FactoryDetectorFindsTheBarsOfAKnownProfile()
         {
             IBarDetector detector = BarDetectorFactory.CreateBarDetector(ErrorLogger.ErrorLogger.Instance);

@@ -21,6 +21,7 @@ namespace Ralnotec.Profiler.ErrorLogger
         /// or creating it failed, or the logger was disposed.
         /// </summary>
         private static EventLog _eventLog;
+        private static readonly object _eventLogLock = new object();
 
         // NOTE on File Path. The last charachter in the path MUST include '/' or '\' character 
         // otherwise it will create wrong logfile path (WinCE bug)
@@ -116,12 +117,16 @@ namespace Ralnotec.Profiler.ErrorLogger
         {
             try
             {
-                // The file is created lazily on the first write, not in the static constructor.
-                if (_eventLog == null)
-                    CreateEventLogFile();
+                // The file is created lazily on the first write, not in the static constructor,
+                // and by one thread at a time.
+                lock (_eventLogLock)
+                {
+                    if (_eventLog == null)
+                        CreateEventLogFile();
 
-                if (_eventLog != null)
-                    _eventLog.WriteEntry(message);
+                    if (_eventLog != null)
+                        _eventLog.WriteEntry(message);
+                }
 
             }
             catch (Exception exception)

@@ -20,10 +20,10 @@ namespace Ralnotec.Profiler.OnscreenKeyboard
                 _key = value;
 
                 // Only ASCII 'A'–'Z' (65–90) are folded to lower case by adding 32, so the stored
-                // key is lower-case and Key adds case back from ShiftPressed. The byte cast drops
-                // the high byte of wider chars.
+                // key is lower-case and Key adds case back from ShiftPressed. Wider chars are
+                // checked whole, so they are kept as they are.
                 byte key = (byte)_key;
-                if (key >= 65 && key <= 90)
+                if (_key >= 65 && _key <= 90)
                 {
                     key += 32;
                     _key = (char)key;
@@ -62,14 +62,14 @@ namespace Ralnotec.Profiler.OnscreenKeyboard
         protected override void OnClick(EventArgs e)
         {
             Sound.Sound.PlayTapSound();
-            // Assumes TextBox is set; it starts null. The base OnClick is not called, so Click
-            // handlers never fire.
+            // Assumes TextBox is set; it starts null.
             TextBox.Text += Key;        
 
             // Caret goes to the end so the appended letter stays visible.
             TextBox.SelectionStart = TextBox.Text.Length;
             TextBox.ScrollToCaret();
             TextBox.Refresh();
+            base.OnClick(e);
         }
 
     }

@@ -39,6 +39,8 @@ namespace Ralnotec.Profiler.ScrollingTextbox
 
                 //Yo are seriously gonna have to estimate this.
                 float sz = g.MeasureString(_originalText, f).Width;
+                f.Dispose();
+                g.Dispose();
                 if (sz > this.Size.Width)
                 {
                     // Site is null when the control runs outside a designer, so scrolling starts

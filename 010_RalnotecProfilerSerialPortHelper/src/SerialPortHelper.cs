@@ -75,6 +75,7 @@ namespace Ralnotec.Profiler.SerialPortHelpers
             {
                 // ReadLine uses port.NewLine as the terminator and drops it from the returned
                 // text.
+                sw.Restart();
                 line = port.ReadLine();
             }
             catch(TimeoutException)

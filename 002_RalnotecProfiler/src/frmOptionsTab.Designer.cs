@@ -832,6 +832,7 @@ namespace Ralnotec.Profiler
             ConfigurationSettings.Update();
 
             _frmMain.PlayOKSound();
+            _frmMain.HardwareInterface.ModulePowerOff();
             _frmMain.Show();
             Hide();
         }
@@ -841,11 +842,13 @@ namespace Ralnotec.Profiler
             _frmMain.PlayTapSound();
 
             frmKeyboardNumericInput frmKeyboard = new frmKeyboardNumericInput(_frmMain, "Delay Between Samples (msec)", btnSampleDelayMsec.Text, false);
-            if (frmKeyboard.ShowDialog() == DialogResult.OK)
+            int delayMsec;
+            if (frmKeyboard.ShowDialog() == DialogResult.OK && Int32.TryParse(frmKeyboard.Value, out delayMsec))
             {
                 btnSampleDelayMsec.Text = frmKeyboard.Value;
-                ConfigurationSettings.DelayBetweenFileSamplesMsec = Int32.Parse(frmKeyboard.Value);
+                ConfigurationSettings.DelayBetweenFileSamplesMsec = delayMsec;
             }
+            frmKeyboard.Dispose();
         }
 
         private void btnWheelDiameter_Click(object sender, EventArgs e)
@@ -865,10 +868,10 @@ namespace Ralnotec.Profiler
             }
 
             frmKeyboardNumericInput frmKeyboard = new frmKeyboardNumericInput(_frmMain, title, btnWheelDiameter.Text, true);
-            if (frmKeyboard.ShowDialog() == DialogResult.OK)
+            double diameterMm;
+            if (frmKeyboard.ShowDialog() == DialogResult.OK && double.TryParse(frmKeyboard.Value, out diameterMm))
             {
                 btnWheelDiameter.Text = frmKeyboard.Value;
-                double diameterMm = System.Convert.ToDouble(btnWheelDiameter.Text);
                 if (ConfigurationSettings.MeasurementUnitType == ConfigurationSettings.eMeasurementUnitType.Imperial)
                 {
                     diameterMm = UnitHelpers.ConvertInchesToMillimetres(diameterMm);
@@ -876,6 +879,7 @@ namespace Ralnotec.Profiler
                 ConfigurationSettings.SensorWheelDiameter = diameterMm;
                 _frmMain.HardwareInterface.SensorWheelDiameter = diameterMm;
             }
+            frmKeyboard.Dispose();
         }
               private void bntNumberOfSlots_Click(object sender, EventArgs e)
         {
@@ -884,13 +888,14 @@ namespace Ralnotec.Profiler
             String title = "Number Of Slots";
 
             frmKeyboardNumericInput frmKeyboard = new frmKeyboardNumericInput(_frmMain, title, btnNumberOfSlots.Text, false);
-            if (frmKeyboard.ShowDialog() == DialogResult.OK)
+            ushort numberOfSlots;
+            if (frmKeyboard.ShowDialog() == DialogResult.OK && ushort.TryParse(frmKeyboard.Value, out numberOfSlots))
             {
                 btnNumberOfSlots.Text = frmKeyboard.Value;
-                ushort numberOfSlots = System.Convert.ToUInt16(btnNumberOfSlots.Text);
                 ConfigurationSettings.SensorNumberOfSlots = numberOfSlots;
                 _frmMain.HardwareInterface.SensorWheelSlots = numberOfSlots;
             }
+            frmKeyboard.Dispose();
         }
 
               private void btnSensorInactivityTimer_Click(object sender, EventArgs e)
@@ -916,6 +921,7 @@ namespace Ralnotec.Profiler
                           ErrorLogger.ErrorLogger.Instance.WriteLogEntry("Cant set Inactivity Timer", ex);
                       }
                   }
+                  frmKeyboard.Dispose();
               }
 
         private void rdoSensor_CheckedChanged(object sender, System.EventArgs e)

@@ -118,6 +118,9 @@ namespace Ralnotec.Profiler.Tests
 
     public class SetupTests
     {
+        [DllImport("mzapi.dll")]
+        private static extern bool GetMzioCtrl(ushort pin, ref ushort state);
+
         [Fact]
         public void OkWritesTheSettingsToTheConfigAndARestartShowsThemAgain()
         {
@@ -142,6 +145,10 @@ namespace Ralnotec.Profiler.Tests
                     }
                     Ui.Tap(options, "imgOK_Click");
                     Assert.False(options.Visible);
+                    // As Back does, OK powers off the module that the setup screen powered on.
+                    ushort power = 1;
+                    GetMzioCtrl((ushort)EMZIOControlPins.MZIO_MOD_PWR, ref power);
+                    Assert.Equal(0, power);
 
                     // A restart reads the file again.
                     typeof(ConfigurationSettings).TypeInitializer.Invoke(null, null);
@@ -155,6 +162,34 @@ namespace Ralnotec.Profiler.Tests
                 {
                     File.WriteAllBytes(config, original);
                     typeof(ConfigurationSettings).TypeInitializer.Invoke(null, null);
+                    Ui.CloseAll();
+                }
+            }
+        }
+
+        [Fact]
+        public void EmptyKeypadEntriesLeaveTheWheelSettingsAsTheyWere()
+        {
+            using (new ModuleStandIn(""))
+            {
+                try
+                {
+                    frmMain home = Ui.Home();
+                    frmOptionsTab options = home.FrmOptionsTab;
+                    Ui.Tap(home, "imgSetup_Click");
+                    string[] names = { "btnWheelDiameter", "btnNumberOfSlots" };
+                    string[] shown = names.Select(name => Ui.Text(options, name)).ToArray();
+                    double diameter = ConfigurationSettings.SensorWheelDiameter;
+                    using (new Dialogs("", ""))
+                    {
+                        Ui.Tap(options, "btnWheelDiameter_Click");
+                        Ui.Tap(options, "bntNumberOfSlots_Click");
+                    }
+                    Assert.Equal(shown, names.Select(name => Ui.Text(options, name)));
+                    Assert.Equal(diameter, ConfigurationSettings.SensorWheelDiameter);
+                }
+                finally
+                {
                     Ui.CloseAll();
                 }
             }

@@ -221,7 +221,11 @@ namespace Ralnotec.Profiler
 			if (ConfigurationSettings.RecordingInputSource == ConfigurationSettings.eRecordingInputSource.File)
 			{
 				_frmMain.PlayTapSound();
-				errorMsg = OpenRecordingFile();
+				// A recording file is asked for only once the entries are valid, so their error is kept.
+				if (errorMsg == "")
+				{
+					errorMsg = OpenRecordingFile();
+				}
 			}
 			else
 			{
@@ -288,6 +292,11 @@ namespace Ralnotec.Profiler
 					}
 				}
 			}
+			else
+			{
+				errorMsg = "No Recording File selected";
+			}
+			dlg.Dispose();
 			return errorMsg;
 		}
 
@@ -345,6 +354,7 @@ namespace Ralnotec.Profiler
 			{
 				this.btnAutostopAfter.Text = frm.Value;
 			}
+			frm.Dispose();
 		}
 	}
 }

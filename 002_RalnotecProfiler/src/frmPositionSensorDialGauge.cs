@@ -174,6 +174,7 @@ namespace Ralnotec.Profiler
 
             // show the previous form
             frmMain.FrmMeasurementSetup.ShowForm();
+            this.Hide();
          }
 
         // "OK" button/label click event

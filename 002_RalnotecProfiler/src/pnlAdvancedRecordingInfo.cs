@@ -101,7 +101,8 @@ namespace Ralnotec.Profiler
             BarStatsResults results = new BarStatsResults();
 
             int barCount = _deviceRecording.Bars.Count;
-            if (barCount == 0)
+            // A group needs two bars for a bar-to-bar difference, so smaller groups keep "N/A".
+            if (barCount == 0 || barGroupSize < 2)
                 return results;
 
             List<BarGroupResults> allResults = new List<BarGroupResults>();
@@ -146,8 +147,7 @@ namespace Ralnotec.Profiler
 
                 diff = 0;
                 int cnt = 0;
-                // A group of N bars has N-1 adjacent differences. A group size of 1 leaves cnt at
-                // 0, so MeanBTB becomes NaN (0/0).
+                // A group of N bars has N-1 adjacent differences.
                 for (int i = rv.StartBar; i < rv.EndBar; i++)
                 {
                     double first = displs[i];
@@ -183,13 +183,14 @@ namespace Ralnotec.Profiler
                 return results;
 
             // When several windows tie, the one that comes first in the list is reported.
+            // A window over the seam ends at a bar from the start, so its end is taken modulo the bar count.
             BarGroupResults maxMeanBTB = allResults.OrderByDescending(i => i.MeanBTB).FirstOrDefault();
-            results.MeanBTBMaxText = clsHelpers.MillimetresToDisplacementString(maxMeanBTB.MeanBTB) + "@" + (maxMeanBTB.StartBar + 1) + "-" + (maxMeanBTB.EndBar + 1);
+            results.MeanBTBMaxText = clsHelpers.MillimetresToDisplacementString(maxMeanBTB.MeanBTB) + "@" + (maxMeanBTB.StartBar + 1) + "-" + (maxMeanBTB.EndBar % barCount + 1);
             double tmpMeanBTB = allResults.Average(i => i.MeanBTB);
             results.MeanBTBAverageText = clsHelpers.MillimetresToDisplacementString(tmpMeanBTB);
 
             BarGroupResults maxRunout = allResults.OrderByDescending(i => i.Runout).FirstOrDefault();
-            results.RunoutMaxText = clsHelpers.MillimetresToDisplacementString(maxRunout.Runout) + "@" + (maxRunout.StartBar + 1) + "-" + (maxRunout.EndBar + 1); ;
+            results.RunoutMaxText = clsHelpers.MillimetresToDisplacementString(maxRunout.Runout) + "@" + (maxRunout.StartBar + 1) + "-" + (maxRunout.EndBar % barCount + 1); ;
             double tmpRunout = allResults.Average(i => i.Runout);
             results.RunoutAverageText = clsHelpers.MillimetresToDisplacementString(tmpRunout);
 
@@ -210,12 +211,13 @@ namespace Ralnotec.Profiler
 
             string displayText = "Number of Bars to Calculate For";
             frmKeyboardNumericInput kb = new frmKeyboardNumericInput(FrmMain, displayText, this.btnBarGroupSize.Text, false);
-            if (kb.ShowDialog() == DialogResult.OK)
+            short barGroupSize;
+            // Stored as a short, so an empty keypad value or one outside the short range leaves the
+            // group size as it was.
+            if (kb.ShowDialog() == DialogResult.OK && short.TryParse(kb.Value, out barGroupSize))
             {
                 this.btnBarGroupSize.Text = kb.Value;
-                // Stored as a short, so a keypad value outside the short range throws here after
-                // the button text has already changed.
-                ConfigurationSettings.BarGroupSize = short.Parse(kb.Value);
+                ConfigurationSettings.BarGroupSize = barGroupSize;
                 ConfigurationSettings.Update();
 
                 this.UpdateDisplay();

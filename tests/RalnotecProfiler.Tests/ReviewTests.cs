@@ -123,13 +123,16 @@ namespace Ralnotec.Profiler.Tests
                     Assert.Equal(new[] { "Rotors", "R1", "6", "400µm@5-3", "350µm@4-5", "183µm", "worn" },
                         new[] { "txtFolder", "txtMachine", "txtCircumference", "txtTIR", "txtMBTB", "txtMeanBTB", "txtNotes" }.Select(name => Ui.Text(basic, name)));
 
-                    // Advanced: bar groups of 3 by the keypad, over the seam of the revolution.
+                    // Advanced: bar groups of 3 by the keypad, over the seam of the revolution; an
+                    // empty entry keeps the size.
                     Ui.Tap(review, "imgGraphOrText_Click");
                     UserControl advanced = Ui.Field<UserControl>(review, "pnlAdvancedInfo");
-                    using (new Dialogs("3"))
+                    using (new Dialogs("3", ""))
                     {
                         Ui.Tap(advanced, "btnBarGroupSize_Click");
+                        Ui.Tap(advanced, "btnBarGroupSize_Click");
                     }
+                    Assert.Equal("3", Ui.Text(advanced, "btnBarGroupSize"));
                     Assert.Equal("275µm@4-6", Ui.Text(advanced, "txtMeanBTBMax"));
                     Assert.Equal("400µm@3-5", Ui.Text(advanced, "txtRunoutMax"));
 

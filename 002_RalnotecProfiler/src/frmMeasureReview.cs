@@ -898,17 +898,17 @@ namespace Ralnotec.Profiler
                 {
                     change = 1;
                 }
-                // Zooming in is blocked once the shape range is no wider than MinZoomBarCount (3).
-                // MinZoomSampleCount is not used here. With a width of 10, change is 1, so each
-                // press removes one sample from each end.
-                if ((lastSample - firstSample) > MinZoomBarCount)
+                // Zooming in is blocked once the shape range is no wider than MinZoomSampleCount (5).
+                // With a width of 10, change is 1, so each press removes one sample from each end.
+                if ((lastSample - firstSample) > MinZoomSampleCount)
                 {
                     firstSample = firstSample + change;
                     lastSample = lastSample - change;
                 }
                 // Trimming both ends can cross the indices when the range is narrow. This clamp
-                // keeps lastSample no lower than firstSample, so the range is at least one sample.
-                if (lastSample < firstSample)
+                // keeps lastSample no lower than firstSample, so the range is at least one sample;
+                // a recording with no samples keeps its empty range.
+                if (lastSample < firstSample && _deviceRecording.RecordingSamples.Count > 0)
                 {
                     lastSample = firstSample;
                 }
@@ -925,7 +925,7 @@ namespace Ralnotec.Profiler
                     firstBar = firstBar + change;
                     lastBar = lastBar - change;
                 }
-                if (lastBar < firstBar)
+                if (lastBar < firstBar && _deviceRecording.Bars.Count > 0)
                 {
                     lastBar = firstBar;
                 }

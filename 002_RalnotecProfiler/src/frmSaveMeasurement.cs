@@ -278,6 +278,9 @@ namespace Ralnotec.Profiler
 
         private void cboMachine_SelectedIndexChanged(object sender, EventArgs e)
         {
+            // A machine picked from the list is a stored one; a typed machine sets the flag again
+            // after selecting itself.
+            this.newMachineCreated = false;
             this.LoadNotesList();
             this.cboNotes.Focus();           
         }
@@ -336,6 +339,7 @@ namespace Ralnotec.Profiler
                         Messagebox.Messagebox.Show("Folder Name cannot be blank.", "Error", MessageBoxButtons.OK, true);
                     }
                 }
+                frmInput.Dispose();
             }
             else if (this.cboMachine.Focused)
             {
@@ -364,6 +368,7 @@ namespace Ralnotec.Profiler
                     }
 
                 }
+                frmInput.Dispose();
             }
             else if (this.cboNotes.Focused || this.txtNotes.Focused)
             {
@@ -372,7 +377,7 @@ namespace Ralnotec.Profiler
                 {
                     this.txtNotes.Text = frmInput.Value;
 
-                    string selectedValue = this.cboNotes.SelectedText;
+                    string selectedValue = Convert.ToString(this.cboNotes.SelectedItem);
                     // When the edited text differs, the note selection is cleared so the combo box
                     // no longer shows a stored note that does not match the text.
                     if (selectedValue != frmInput.Value)
@@ -394,6 +399,7 @@ namespace Ralnotec.Profiler
                         this.LoadNotesList();
                     }
                 }
+                frmInput.Dispose();
 
             }
 

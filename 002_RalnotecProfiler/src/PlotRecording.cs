@@ -58,7 +58,7 @@ namespace Ralnotec.Profiler
                 foreach (Bar bar in _barList)
                 {
                     if (bar.MaxDisplacement < min)
-                        min = bar.MinDisplacement;
+                        min = bar.MaxDisplacement;
                 }
                 return min;
             }
@@ -90,8 +90,8 @@ namespace Ralnotec.Profiler
             displayOffsetDegrees = 0;
             PlotColor = plotColor;
             _recording = recording;
-            _minPosition = double.MaxValue;
-            _maxPosition = double.MinValue;
+            _minPosition = MinPosition;
+            _maxPosition = MaxPosition;
 
             PerformBarAnalysis();
             
@@ -697,9 +697,9 @@ namespace Ralnotec.Profiler
 
             // A bar still open at the end is the same physical bar as bar 0, continued past the
             // end of the turn. Its samples are put in front of bar 0's samples so that the order
-            // follows the rotation across the wrap point. This uses _barList[0], so at least one
-            // bar must have been closed.
-            if (sampleState == ESampleState.OnABar)
+            // follows the rotation across the wrap point. With no bar closed there is no bar 0,
+            // and the open bar is not counted.
+            if (sampleState == ESampleState.OnABar && _barList.Count > 0)
             {
                 //We were on a bar before the end of the recording, add it to the first bar which will be completing the circle
                 List<Sample> lstCombined = new List<Sample>();

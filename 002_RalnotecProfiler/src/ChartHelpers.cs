@@ -106,9 +106,11 @@ namespace Ralnotec.Profiler
                 Cursor.Current = Cursors.WaitCursor;
                 Cursor.Show();
 
-                // Zero insets make this background fill the whole view area.
-                antennaTransform.SetGraphBorderInsets(0f, 0f, 0f, 0f);
-                Background background = new Background(antennaTransform, 0, SystemColors.Window);
+                // Zero insets make this background fill the whole view area; they are set on a
+                // transform of its own, so the layout's margins stay for the axes, grid and plot.
+                AntennaCoordinates backgroundTransform = new AntennaCoordinates();
+                backgroundTransform.SetGraphBorderInsets(0f, 0f, 0f, 0f);
+                Background background = new Background(backgroundTransform, 0, SystemColors.Window);
                 chartView.AddChartObject(background);
 
                 var chartLineProperties = new ChartAttribute(Color.Blue, 3,

@@ -42,6 +42,7 @@ namespace Ralnotec.Profiler
         /// <summary>
         /// Cycles through _AllowedDisplayModes in list order and wraps from the last entry back to
         /// the first. A mode missing from the list has IndexOf -1, so it moves to the first entry.
+        /// Radial is passed over while IsRadialModeAllowed says no.
         /// </summary>
         protected eDisplayMode GetNextMode(eDisplayMode currMode)
         {
@@ -53,6 +54,8 @@ namespace Ralnotec.Profiler
             indexOfCurrMode %= _AllowedDisplayModes.Count;
 
             nextMode = _AllowedDisplayModes[indexOfCurrMode];
+            if (nextMode == eDisplayMode.Radial && !IsRadialModeAllowed())
+                nextMode = GetNextMode(nextMode);
             
             return nextMode;
         }

@@ -227,6 +227,9 @@ namespace Ralnotec.Profiler
                 LastException = null;
 
                 _stopSensorReaderThread = false;
+                // A stop signal left by an earlier run that nobody waited for (an autostop) must
+                // not release the next wait before this run's reader thread has finished.
+                _sensorReadingStopped.Reset();
             }
             catch (Exception ex)
             {
@@ -438,8 +441,12 @@ namespace Ralnotec.Profiler
             {
                 try
                 {
-                    // create and populate the DeviceRecording object
+                    // create and populate the DeviceRecording object; it keeps the start and
+                    // created times of the one made when the recording started
+                    DeviceRecording startedRecording = this.DeviceRecording;
                     this.DeviceRecording = CreateNewDeviceRecording(this.RecordingArgs);
+                    this.DeviceRecording.RecordingDatetimeStart = startedRecording.RecordingDatetimeStart;
+                    this.DeviceRecording.RecordingDatetimeCreated = startedRecording.RecordingDatetimeCreated;
                     this.DeviceRecording.RecordingDatetimeEnd = DateTime.Now;
 
                     // wipe out the LastSaved date (now out of date)

@@ -18,7 +18,7 @@ namespace Ralnotec.Profiler
         private ProgressBar prgProgressBar;
         private Label lblCurrentStatus;
         /// <summary>
-        /// Outcome handed back through btnOK. It stays No unless an update completes without error.
+        /// Outcome handed back on completion and through btnOK. It stays No unless an update completes without error.
         /// </summary>
         private DialogResult result = DialogResult.No;
 
@@ -120,7 +120,7 @@ namespace Ralnotec.Profiler
             this.prgProgressBar.Value = val;
             this.lblCurrentStatus.Text = progress.Stage;
             // On completion the outcome is reported, recorded in result (Yes on success, No on
-            // error), and the form closes.
+            // error), handed back as the dialog result, and the form closes.
             if (progress.UpdateComplete)
             {
                 if (progress.Error != null)
@@ -136,6 +136,7 @@ namespace Ralnotec.Profiler
 
                     this.result = DialogResult.Yes;
                 }
+                base.DialogResult = this.result;
                 base.Close();
             }
             // Lets the new stage text and bar value paint between progress callbacks.

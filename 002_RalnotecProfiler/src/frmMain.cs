@@ -289,8 +289,8 @@ namespace Ralnotec.Profiler
 
             UpdateBatteryAndStorageLevels();
 
-            // Every ShowForm call attaches another Tick handler, so the refresh runs once for each
-            // earlier call to ShowForm.
+            // The Tick handler is detached first, so repeated ShowForm calls leave only one attached.
+            _batteryLevelTimer.Tick -= BatteryLevelTimerExpired;
             _batteryLevelTimer.Tick += BatteryLevelTimerExpired;
             // The timer is started again every time the form is shown and stopped in
             // frmMain_LostFocus, so levels refresh only while this screen has focus.
@@ -391,6 +391,7 @@ namespace Ralnotec.Profiler
             try
             {
                 // Add timer to cancel power off across menus
+                _modulePowerOffTimer.Tick -= ModulePowerOffTimerExpired;
                 _modulePowerOffTimer.Tick += ModulePowerOffTimerExpired;
                 _modulePowerOffTimer.Interval = 1000; // 1 second
                 _modulePowerOffTimer.Enabled = true;
@@ -468,9 +469,9 @@ namespace Ralnotec.Profiler
             catch (Exception excp)
             {
                 ErrorLogger.ErrorLogger.Instance.WriteLogEntry("Firmware Version Check exception", excp);
-                // Any other failure in the check is logged and thrown again as an
-                // ApplicationException that keeps only the message.
-                throw new ApplicationException(excp.Message);
+                // Any other failure in the check is logged and reported; nothing is thrown from
+                // this timer handler.
+                Messagebox.Messagebox.Show("Firmware Version Check Failed:\r\n" + excp.Message, "Error", MessageBoxButtons.OK, true);
             }
         }
 
@@ -575,9 +576,9 @@ namespace Ralnotec.Profiler
             try
             {
                 PlayTapSound();               
-                ModulePowerOff();
-                // The module power-off is only scheduled on a one-second timer, so it may not have
-                // run before the handheld itself powers off.
+                // The module is powered off directly, not on the one-second timer, so it is off
+                // before the handheld itself powers off.
+                _hardwareInterface.ModulePowerOff();
                 clsActualHardware.HandheldPowerOff(0);
             }
             catch (Exception excp)

@@ -27,8 +27,9 @@ namespace Ralnotec.Profiler
 
 
         /// <summary>
-        /// Null when the native call does not report success. Passing false for fUpdate reads the
-        /// cached status instead of querying the battery driver.
+        /// Null when the native call does not report success, or reports the level as unknown
+        /// (255). Passing false for fUpdate reads the cached status instead of querying the
+        /// battery driver.
         /// </summary>
         public static int? BatteryLevelPercent
         {
@@ -37,7 +38,7 @@ namespace Ralnotec.Profiler
                 SYSTEM_POWER_STATUS_EX powerStatusEx = new SYSTEM_POWER_STATUS_EX();
                 SYSTEM_POWER_STATUS_EX2 powerStatusEx2 = new SYSTEM_POWER_STATUS_EX2();
 
-                if (GetSystemPowerStatusEx(powerStatusEx, false) == 1)
+                if (GetSystemPowerStatusEx(powerStatusEx, false) == 1 && powerStatusEx.BatteryLifePercent != 255)
                 {
                     return powerStatusEx.BatteryLifePercent;
                 }

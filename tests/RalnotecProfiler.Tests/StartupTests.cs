@@ -1,7 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using Ralnotec.Profiler.HAL;
 using Xunit;
 
@@ -43,6 +45,53 @@ namespace Ralnotec.Profiler.Tests
                 finally
                 {
                     File.Delete(image);
+                    Ui.CloseAll();
+                }
+            }
+        }
+
+        [Fact]
+        public void UpdateProgressHandsBackSuccess()
+        {
+            using (new ModuleStandIn(""))
+            {
+                frmMain home = Ui.Home();
+                try
+                {
+                    File.WriteAllLines("image.hex", Ui.Image);
+                    using (Dialogs dialogs = new Dialogs())
+                    {
+                        // The start-up check has had the module first, as for a user.
+                        Ui.Tap(home, "InitialFirmwareCheckTimerExpired");
+                        Assert.Equal(DialogResult.Yes, new frmFirmwareUpdateProgress(home, new FileInfo("image.hex")).ShowDialog());
+                        Assert.Equal(new[] { "Firmware Updated OK" }, dialogs.Messages);
+                    }
+                }
+                finally
+                {
+                    Ui.CloseAll();
+                }
+            }
+        }
+
+        [Fact]
+        public void FirmwareCheckOfAModuleThatStoppedAnsweringReportsTheFault()
+        {
+            using (ModuleStandIn module = new ModuleStandIn(""))
+            {
+                frmMain home = Ui.Home();
+                try
+                {
+                    // The module goes silent after the start: the pseudo-terminal stays, nothing answers.
+                    Ui.Field<Process>(module, "_socat").Kill();
+                    using (Dialogs dialogs = new Dialogs())
+                    {
+                        Ui.Tap(home, "InitialFirmwareCheckTimerExpired");
+                        Assert.StartsWith("Firmware Version Check Failed", Assert.Single(dialogs.Messages));
+                    }
+                }
+                finally
+                {
                     Ui.CloseAll();
                 }
             }

@@ -118,9 +118,8 @@ namespace Ralnotec.Profiler
         private int FindSampleIndex(double position)
         {
             int sampleIndex = -1;
-            // The last sample is never matched, so its position gives -1 and neither neighbour is
-            // found for it.
-            for (int i = 0; i < SampleList.Count - 1; i++)
+            // A position that no sample holds gives -1.
+            for (int i = 0; i < SampleList.Count; i++)
             {
                 if (SampleList[i].Position == position)
                 {
@@ -140,9 +139,8 @@ namespace Ralnotec.Profiler
         {
             Sample result = null;
             int sampleIndex = FindSampleIndex(position);
-            // The next sample is returned only for indices up to Count - 3, so the last two
-            // samples yield null.
-            if ((sampleIndex >= 0) && (sampleIndex < SampleList.Count - 2))
+            // The last sample has no next sample and yields null.
+            if ((sampleIndex >= 0) && (sampleIndex < SampleList.Count - 1))
                 result = SampleList[sampleIndex + 1];
 
             return result;
@@ -153,10 +151,9 @@ namespace Ralnotec.Profiler
             Sample steepestSample = null;
             double steepestSlope = double.MinValue;
 
-            // Only pairs up to index Count - 3 are checked, so the final segment is not
-            // considered. With fewer than three samples, startingSample is null and
-            // double.MinValue is returned.
-            for (int i = 0; i < SampleList.Count - 2; i++)
+            // Every consecutive pair is checked. With fewer than two samples, startingSample is
+            // null and double.MinValue is returned.
+            for (int i = 0; i < SampleList.Count - 1; i++)
             {
                 double slope = Sample.CalculateSlope(SampleList[i], SampleList[i + 1]);
                 if (slope > steepestSlope)
@@ -174,9 +171,9 @@ namespace Ralnotec.Profiler
             Sample steepestSample = null;
             double steepestSlope = double.MaxValue;
 
-            // This has the same range as the rising search. With fewer than three samples it
+            // This has the same range as the rising search. With fewer than two samples it
             // returns double.MaxValue and a null startingSample.
-            for (int i = 0; i < SampleList.Count - 2; i++)
+            for (int i = 0; i < SampleList.Count - 1; i++)
             {
                 double slope = (SampleList[i + 1].Displacement - SampleList[i].Displacement) / (SampleList[i + 1].Position - SampleList[i].Position);
                 if (slope < steepestSlope)
@@ -280,8 +277,8 @@ namespace Ralnotec.Profiler
         }
 
         /// <summary>
-        /// GetNextSample returns null for the last two samples, so CalculateSlope then receives a
-        /// null end sample.
+        /// GetNextSample returns null for the last sample, so CalculateSlope then receives a null
+        /// end sample.
         /// </summary>
         public double GetPointSlope(Sample startingSample)
         {
@@ -420,16 +417,15 @@ namespace Ralnotec.Profiler
                     try
                     {
                         index = bardisplacements.FindIndex(item => item.Position == midpointPosition);
-                        // This walks right, stopping at the first sample at or below the threshold
-                        // or at the last element. That sample and everything after it are removed.
-                        while (((index) >= 0) && (index < bardisplacements.Count - 1) && (bardisplacements[index].Displacement > lowestDisplacement))
+                        // This walks right, stopping at the first sample at or below the threshold.
+                        // That sample and everything after it are removed; if none is found,
+                        // nothing is removed.
+                        while (((index) >= 0) && (index < bardisplacements.Count) && (bardisplacements[index].Displacement > lowestDisplacement))
                         {
                             index++;
                         }
                         if ((index >= 0) && (index < bardisplacements.Count))
                         {
-                            // If the walk reaches the last element, that element is removed too
-                            // even though it is above the threshold.
                             int removedEnd = bardisplacements.Count - index;
                                 for (int i = 0; i < removedEnd; i++)
                                 {

@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using Ralnotec.Profiler.BarDetector;
+using Ralnotec.Profiler.DAL;
+using Xunit;
+
+namespace Ralnotec.Profiler.Tests
+{
+    /// <summary>
+    /// Bar detection (003): a bar's own look-ups, and the detectors fed a profile sampled every
+    /// 0.5 mm over flat bars at 0.2 mm with 5 mm V-shaped gaps 1.2 mm deep every 25 mm.
+    /// </summary>
+    public class BarDetectorTests
+    {
+        private static Sample[] Profile(int bars)
+        {
+            return Enumerable.Range(0, bars * 50 + 10)
+                .Select(i => new Sample(i * 0.5, i % 50 < 10 ? 0.2 - 1.2 * (1 - Math.Abs(i % 50 - 5) / 5.0) : 0.2))
+                .ToArray();
+        }
+
+        private static T Detect<T>(T detector, params Sample[] samples) where T : IBarDetector
+        {
+            foreach (Sample sample in samples)
+                detector.AddSample(sample);
+            return detector;
+        }
+
+        /// <summary>A bar with a sample every 1 mm from position 0.</summary>
+        private static Bar NewBar(params double[] displacements)
+        {
+            Bar bar = new Bar();
+            bar.SampleList.AddRange(displacements.Select((displacement, i) => new Sample(i, displacement)));
+            return bar;
+        }
+
+        [Fact]
+        public void PreviousSampleOfTheLastSampleIsFound()
+        {
+            Bar bar = NewBar(0, 0.1, 0.2);
+            Assert.Same(bar.SampleList[1], bar.GetPreviousSample(bar.SampleList[2]));
+        }
+
+        [Fact]
+        public void NextSampleOfTheSecondToLastSampleIsTheLast()
+        {
+            Bar bar = NewBar(0, 0.1, 0.2);
+            Assert.Same(bar.SampleList[2], bar.GetNextSample(bar.SampleList[1]));
+        }
+
+        [Fact]
+        public void SteepestRiseMayBeTheFinalSegment()
+        {
+            Bar bar = NewBar(0, 0.1, 0.2, 1.0);
+            Sample start;
+            Assert.Equal(0.8, bar.GetSteepestRisingSlopeStart(out start), 6);
+            Assert.Same(bar.SampleList[2], start);
+        }
+
+        [Fact]
+        public void SteepestFallMayBeTheFinalSegment()
+        {
+            Bar bar = NewBar(1.0, 0.9, 0.8, 0);
+            Sample start;
+            Assert.Equal(-0.8, bar.GetSteepestFallingSlopeStart(out start), 6);
+            Assert.Same(bar.SampleList[2], start);
+        }
+    }
+}

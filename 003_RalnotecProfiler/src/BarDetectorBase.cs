@@ -105,7 +105,8 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                return _barList;
+                // As in CompleteBarCount, the first and last bars are the partial ones.
+                return _barList.Count > 2 ? _barList.GetRange(1, _barList.Count - 2) : new List<Bar>();
             }
         }
 
@@ -217,10 +218,9 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                // This is the list BarList returns, not a copy; in the base class the RemoveAt
-                // calls below shrink the stored _barList itself, and only an override that builds
-                // a new list on each read leaves stored bars alone.
-                var barList = BarList;
+                // A copy of the list BarList returns, so the RemoveAt calls below leave the stored
+                // bars alone.
+                var barList = new List<Bar>(BarList);
 
                 // chop off the first and last bars as they connected to "Zero" positions
                 if (barList.Count > 0)

@@ -65,5 +65,20 @@ namespace Ralnotec.Profiler.Tests
             Assert.Equal(-0.8, bar.GetSteepestFallingSlopeStart(out start), 6);
             Assert.Same(bar.SampleList[2], start);
         }
+
+        [Fact]
+        public void CompleteBarWidthMeanLeavesTheBarsInPlace()
+        {
+            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            Assert.Equal(25, detector.CompleteBarWidthMean, 6);
+            Assert.Equal(4, detector.CompleteBarCount);
+        }
+
+        [Fact]
+        public void CompletedBarsLeaveOutThePartialFirstAndLastBars()
+        {
+            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            Assert.Equal(new[] { 2.5, 27.5, 52.5, 77.5 }, detector.BarListCompletedOnly.Select(bar => bar.StartPosition));
+        }
     }
 }

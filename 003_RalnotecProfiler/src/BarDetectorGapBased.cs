@@ -292,8 +292,8 @@ namespace Ralnotec.Profiler
                             double searchStart = CurrentBar.StartPosition + (avg * (1 - standardDeviations));
                             double searchEnd = CurrentBar.StartPosition + (avg * (1 + standardDeviations));
                             var searchableSamples = CurrentBar.SampleList.Where(s => s.Position >= searchStart && s.Position <= searchEnd);
-                            // If no samples fall in the search window, this placeholder at
-                            // position 0 is used and every sample is moved to the new bar.
+                            // If no samples fall in the search window, this placeholder stays and
+                            // the bar is not split.
                             var minSample = new Sample() { Displacement = double.MaxValue, Position = 0 };
                             foreach (var s in searchableSamples)
                             {
@@ -301,18 +301,21 @@ namespace Ralnotec.Profiler
                                     minSample = s;
                             }
 
-                            var bar = CurrentBar;
-                            _barList.Add(new Bar() { ID = _barList.Count });
-                            // The split sample goes into both bars: it stays in the old bar and is
-                            // also added to the new one. The trailing samples are moved over in
-                            // reverse order and then re-sorted by position.
-                            CurrentBar.SampleList.Add(minSample);
-                            while(bar.SampleList.Last().Position > minSample.Position)
+                            if (minSample.Displacement < double.MaxValue)
                             {
-                                CurrentBar.SampleList.Add(bar.SampleList.Last());
-                                bar.SampleList.RemoveAt(bar.SampleList.Count - 1);
+                                var bar = CurrentBar;
+                                _barList.Add(new Bar() { ID = _barList.Count });
+                                // The split sample goes into both bars: it stays in the old bar and is
+                                // also added to the new one. The trailing samples are moved over in
+                                // reverse order and then re-sorted by position.
+                                CurrentBar.SampleList.Add(minSample);
+                                while(bar.SampleList.Last().Position > minSample.Position)
+                                {
+                                    CurrentBar.SampleList.Add(bar.SampleList.Last());
+                                    bar.SampleList.RemoveAt(bar.SampleList.Count - 1);
+                                }
+                                CurrentBar.SampleList.Sort((s1, s2) => { var retVal = s1.Position.CompareTo(s2.Position); return retVal; });
                             }
-                            CurrentBar.SampleList.Sort((s1, s2) => { var retVal = s1.Position.CompareTo(s2.Position); return retVal; });
                         }
                     }
                 }

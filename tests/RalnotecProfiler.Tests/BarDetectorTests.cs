@@ -80,5 +80,13 @@ namespace Ralnotec.Profiler.Tests
             BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
             Assert.Equal(new[] { 2.5, 27.5, 52.5, 77.5 }, detector.BarListCompletedOnly.Select(bar => bar.StartPosition));
         }
+
+        [Fact]
+        public void OverLongBarWithNoSampleNearTheAverageWidthIsKept()
+        {
+            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            Detect(detector, new Sample(105, 0.2), new Sample(105.5, 0.2), new Sample(150, 0.2), new Sample(150.5, 0.2));
+            Assert.Equal(150.5, detector.BarList.Last().EndPosition);
+        }
     }
 }

@@ -539,8 +539,8 @@ namespace Ralnotec.Profiler
             bool verboseDiagnostics = false;
             
             List<double> sampleList = new List<double>();
-            // The end index is exclusive, so the sample at endIndex is never included.
-            for (int index = startIndex; index < endIndex; index++)
+            // The end index is inclusive, so the sample at endIndex is included.
+            for (int index = startIndex; index <= endIndex; index++)
             {
                 sampleList.Add(_sampleStateList[index].Sample.Displacement);
             }

@@ -88,5 +88,14 @@ namespace Ralnotec.Profiler.Tests
             Detect(detector, new Sample(105, 0.2), new Sample(105.5, 0.2), new Sample(150, 0.2), new Sample(150.5, 0.2));
             Assert.Equal(150.5, detector.BarList.Last().EndPosition);
         }
+
+        [Fact]
+        public void DipTwoSamplesAfterALowerOneIsNoSecondGap()
+        {
+            IBarDetector detector = Detect(BarDetectorFactory.CreateBarDetector(ErrorLogger.ErrorLogger.Instance),
+                Enumerable.Range(0, 20).Select(i => new Sample(i * 0.5, i == 10 ? -1.0 : i == 12 ? -0.5 : 0.2)).ToArray());
+            detector.FinaliseRecording();
+            Assert.Equal(1, detector.BarCount);
+        }
     }
 }

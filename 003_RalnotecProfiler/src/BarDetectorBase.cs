@@ -117,9 +117,11 @@ namespace Ralnotec.Profiler
         /// </summary>
         protected EBarState CurrentBarState 
         { 
-            // Always reports OnABar; the state is not tracked here.
-            get {  return EBarState.OnABar; }
+            // Set by the detector as it moves between bars and gaps; Reset returns it to OnABar.
+            get {  return _currentBarState; }
+            set {  _currentBarState = value; }
         }
+        private EBarState _currentBarState;
 
         public double GetMinimumBarHeight()
         {
@@ -256,6 +258,7 @@ namespace Ralnotec.Profiler
             _sampleStateList = new List<BarDetectorSampleState>(KNumberOfDistinctPositionValues);
             _barList = new List<Bar>();
             _barStartPosition = 0;
+            _currentBarState = EBarState.OnABar;
 
             reachedEndOfFirstPartialBar = false;
         }

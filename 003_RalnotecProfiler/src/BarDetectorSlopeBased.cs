@@ -42,22 +42,17 @@ namespace Ralnotec.Profiler
             double prevSlope = 0.0;
             try
             {
-                // Last() throws on an empty list, so this relies on the list already holding a
-                // sample before the first call; any exception here is logged and rethrown below.
-                var previousSampleState = _sampleStateList.Last();
+                // The first sample has no previous sample and is compared with itself.
+                var previousSampleState = _sampleStateList.Count > 0 ? _sampleStateList.Last() : new BarDetectorSampleState(newSample);
                 var thisSample = new BarDetectorSampleState(newSample);
 
                 // DisplacementChange is measured against the last recorded sample, not the last
                 // sample of the current bar.
                 thisSample.DisplacementChange = newSample.Displacement - previousSampleState.Sample.Displacement;
-                // The sample is appended here and again before returning, so each call adds it to
-                // the list twice.
-                _sampleStateList.Add(thisSample);
 
                 double currentSlope = 0.0;
-                // The count is always at least one after the Add above, so the slope is always
-                // computed; equal positions give a division by zero, which yields Infinity or NaN
-                // rather than throwing.
+                // The first sample keeps a slope of 0. Equal positions give a division by zero,
+                // which yields Infinity or NaN rather than throwing.
                 if (_sampleStateList.Count > 0)
                 {
                     currentSlope
@@ -110,6 +105,7 @@ namespace Ralnotec.Profiler
                             if (bDebug)
                                 Debug.WriteLine("...AddSample: Found End Of FIRST BAR , Start position = " + newBar.StartPosition + ", end position = " + newBar.StartPosition + ", height = " + newBar.Displacement);
                         }
+                        CurrentBarState = EBarState.OnAGapDownslope;
                     }
                 }
                 else if (CurrentBarState == EBarState.OnAGapDownslope)
@@ -119,6 +115,7 @@ namespace Ralnotec.Profiler
                     if (Math.Abs(currentSlope) > KMaxBarSlope && currentSlope > 0)
                     {
                         if (bDebug) Debug.WriteLine("...AddSample: Started gap upslope");
+                        CurrentBarState = EBarState.OnAGapUpslope;
                     }
                     else
                     {
@@ -134,6 +131,7 @@ namespace Ralnotec.Profiler
                         // The new bar starts at the previous sample, the last one before the slope
                         // went flat.
                         _barStartPosition = previousSampleState.Sample.Position;
+                        CurrentBarState = EBarState.OnABar;
                     }
                     else
                     {

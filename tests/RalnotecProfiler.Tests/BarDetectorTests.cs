@@ -97,5 +97,20 @@ namespace Ralnotec.Profiler.Tests
             detector.FinaliseRecording();
             Assert.Equal(1, detector.BarCount);
         }
+
+        [Fact]
+        public void SlopeDetectorKeepsEachSampleOnceFromTheFirst()
+        {
+            BarDetectorSlopeBased detector = Detect(new BarDetectorSlopeBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            Assert.Equal(210, detector.SampleStateList.Count);
+        }
+
+        [Fact]
+        public void SlopeDetectorEndsEachBarAtItsGap()
+        {
+            BarDetectorSlopeBased detector = Detect(new BarDetectorSlopeBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            Assert.Equal(new[] { 5.0, 30.0, 55.0, 80.0 }, detector.BarList.Select(bar => bar.StartPosition));
+            Assert.Equal(new[] { 25.0, 50.0, 75.0, 100.0 }, detector.BarList.Select(bar => bar.EndPosition));
+        }
     }
 }

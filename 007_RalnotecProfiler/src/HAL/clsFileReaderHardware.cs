@@ -36,9 +36,11 @@ namespace Ralnotec.Profiler.HAL
 
             try
             {
-                fileStream = recordingFile.OpenRead();
-                DeviceRecordingSerializer deviceRecordingSerializer = new DeviceRecordingSerializer(ErrorLogger.ErrorLogger.Instance);
-                deviceRecording = deviceRecordingSerializer.DeserializeFromFile(fileStream);
+                using (fileStream = recordingFile.OpenRead())
+                {
+                    DeviceRecordingSerializer deviceRecordingSerializer = new DeviceRecordingSerializer(ErrorLogger.ErrorLogger.Instance);
+                    deviceRecording = deviceRecordingSerializer.DeserializeFromFile(fileStream);
+                }
             }
             catch (Exception ex)
             {

@@ -231,10 +231,9 @@ namespace Ralnotec.Profiler
                     }
                     try
                     {
-                        // The end index is exclusive and leadingSamplesEndIndex - 1 is passed, so
-                        // the two samples just before the candidate are left out of the leading
-                        // statistics.
-                        var candidateSampleCount = GetSampleRangeStats(leadingSamplesStartIndex, leadingSamplesEndIndex - 1, out leadingSampleAverage,
+                        // The end index is exclusive, so the sample just before the candidate,
+                        // tested above, is left out of the leading statistics.
+                        var candidateSampleCount = GetSampleRangeStats(leadingSamplesStartIndex, leadingSamplesEndIndex, out leadingSampleAverage,
                             out leadingSampleStdDev, out leadingSamplesMinDisplacement);
 
                         // Starting at trailingSamplesStartIndex + 1 skips the two samples just

@@ -89,11 +89,14 @@ namespace Ralnotec.Profiler.Tests
             Assert.Equal(150.5, detector.BarList.Last().EndPosition);
         }
 
-        [Fact]
-        public void DipTwoSamplesAfterALowerOneIsNoSecondGap()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DipTwoSamplesAfterALowerOneIsNoSecondGap(bool movingAverage)
         {
-            IBarDetector detector = Detect(BarDetectorFactory.CreateBarDetector(ErrorLogger.ErrorLogger.Instance),
-                Enumerable.Range(0, 20).Select(i => new Sample(i * 0.5, i == 10 ? -1.0 : i == 12 ? -0.5 : 0.2)).ToArray());
+            IBarDetector detector = movingAverage ? new BarDetectorMovingAverage(ErrorLogger.ErrorLogger.Instance)
+                : BarDetectorFactory.CreateBarDetector(ErrorLogger.ErrorLogger.Instance);
+            Detect(detector, Enumerable.Range(0, 25).Select(i => new Sample(i * 0.5, i == 10 ? -1.0 : i == 12 ? -0.5 : 0.2)).ToArray());
             detector.FinaliseRecording();
             Assert.Equal(1, detector.BarCount);
         }

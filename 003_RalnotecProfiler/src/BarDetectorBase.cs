@@ -106,7 +106,8 @@ namespace Ralnotec.Profiler
             get
             {
                 // As in CompleteBarCount, the first and last bars are the partial ones.
-                return _barList.Count > 2 ? _barList.GetRange(1, _barList.Count - 2) : new List<Bar>();
+                var barList = BarList;
+                return barList.Count > 2 ? barList.GetRange(1, barList.Count - 2) : new List<Bar>();
             }
         }
 

@@ -74,11 +74,15 @@ namespace Ralnotec.Profiler.Tests
             Assert.Equal(4, detector.CompleteBarCount);
         }
 
-        [Fact]
-        public void CompletedBarsLeaveOutThePartialFirstAndLastBars()
+        /// <summary>The moving average leaves the last half window unjudged, so its last gap is open.</summary>
+        [Theory]
+        [InlineData(false, 4)]
+        [InlineData(true, 3)]
+        public void CompletedBarsLeaveOutThePartialFirstAndLastBars(bool movingAverage, int completed)
         {
-            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
-            Assert.Equal(new[] { 2.5, 27.5, 52.5, 77.5 }, detector.BarListCompletedOnly.Select(bar => bar.StartPosition));
+            IBarDetector detector = Detect(movingAverage ? (IBarDetector)new BarDetectorMovingAverage(ErrorLogger.ErrorLogger.Instance)
+                : new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            Assert.Equal(Enumerable.Range(0, completed).Select(i => 2.5 + 25 * i), detector.BarListCompletedOnly.Select(bar => bar.StartPosition));
         }
 
         [Fact]

@@ -105,7 +105,9 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                return _barList;
+                // As in CompleteBarCount, the first and last bars are the partial ones.
+                var barList = BarList;
+                return barList.Count > 2 ? barList.GetRange(1, barList.Count - 2) : new List<Bar>();
             }
         }
 
@@ -116,9 +118,11 @@ namespace Ralnotec.Profiler
         /// </summary>
         protected EBarState CurrentBarState 
         { 
-            // Always reports OnABar; the state is not tracked here.
-            get {  return EBarState.OnABar; }
+            // Set by the detector as it moves between bars and gaps; Reset returns it to OnABar.
+            get {  return _currentBarState; }
+            set {  _currentBarState = value; }
         }
+        private EBarState _currentBarState;
 
         public double GetMinimumBarHeight()
         {
@@ -217,10 +221,9 @@ namespace Ralnotec.Profiler
         {
             get
             {
-                // This is the list BarList returns, not a copy; in the base class the RemoveAt
-                // calls below shrink the stored _barList itself, and only an override that builds
-                // a new list on each read leaves stored bars alone.
-                var barList = BarList;
+                // A copy of the list BarList returns, so the RemoveAt calls below leave the stored
+                // bars alone.
+                var barList = new List<Bar>(BarList);
 
                 // chop off the first and last bars as they connected to "Zero" positions
                 if (barList.Count > 0)
@@ -256,6 +259,7 @@ namespace Ralnotec.Profiler
             _sampleStateList = new List<BarDetectorSampleState>(KNumberOfDistinctPositionValues);
             _barList = new List<Bar>();
             _barStartPosition = 0;
+            _currentBarState = EBarState.OnABar;
 
             reachedEndOfFirstPartialBar = false;
         }

@@ -442,10 +442,9 @@ namespace Ralnotec.Profiler.Bootloader
                     // Unlike the timeout, the serial number is not reordered, so its four bytes go
                     // out in machine order, low byte first on little-endian machines.
                     byte[] arrSerialNumber = BitConverter.GetBytes(serialNumber);
-                    // Only the low byte of the major revision is kept, and the minor revision is
-                    // always sent as 0 whatever the caller passes.
+                    // Only the low byte of each revision is kept.
                     byte majorRevisionNumber = (byte)parameters[1];
-                    byte minorRevisionNumber = 0;
+                    byte minorRevisionNumber = (byte)parameters[2];
 
                     foreach (byte b in arrSerialNumber)
                     {

@@ -8,17 +8,11 @@ namespace Ralnotec.Profiler.Tests
 {
     /// <summary>
     /// Bar detection (003): a bar's own look-ups, and the detectors fed a profile sampled every
-    /// 0.5 mm over flat bars at 0.2 mm with 5 mm V-shaped gaps 1.2 mm deep every 25 mm.
+    /// 0.5 mm over flat bars at 0.2 mm with 5 mm V-shaped gaps 1.2 mm deep every 25 mm
+    /// (LibraryTests.BarProfile).
     /// </summary>
     public class BarDetectorTests
     {
-        private static Sample[] Profile(int bars)
-        {
-            return Enumerable.Range(0, bars * 50 + 10)
-                .Select(i => new Sample(i * 0.5, i % 50 < 10 ? 0.2 - 1.2 * (1 - Math.Abs(i % 50 - 5) / 5.0) : 0.2))
-                .ToArray();
-        }
-
         private static T Detect<T>(T detector, params Sample[] samples) where T : IBarDetector
         {
             foreach (Sample sample in samples)
@@ -69,7 +63,7 @@ namespace Ralnotec.Profiler.Tests
         [Fact]
         public void CompleteBarWidthMeanLeavesTheBarsInPlace()
         {
-            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), LibraryTests.BarProfile(4));
             Assert.Equal(25, detector.CompleteBarWidthMean, 6);
             Assert.Equal(4, detector.CompleteBarCount);
         }
@@ -81,14 +75,14 @@ namespace Ralnotec.Profiler.Tests
         public void CompletedBarsLeaveOutThePartialFirstAndLastBars(bool movingAverage, int completed)
         {
             IBarDetector detector = Detect(movingAverage ? (IBarDetector)new BarDetectorMovingAverage(ErrorLogger.ErrorLogger.Instance)
-                : new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+                : new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), LibraryTests.BarProfile(4));
             Assert.Equal(Enumerable.Range(0, completed).Select(i => 2.5 + 25 * i), detector.BarListCompletedOnly.Select(bar => bar.StartPosition));
         }
 
         [Fact]
         public void OverLongBarWithNoSampleNearTheAverageWidthIsKept()
         {
-            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            BarDetectorGapBased detector = Detect(new BarDetectorGapBased(ErrorLogger.ErrorLogger.Instance), LibraryTests.BarProfile(4));
             Detect(detector, new Sample(105, 0.2), new Sample(105.5, 0.2), new Sample(150, 0.2), new Sample(150.5, 0.2));
             Assert.Equal(150.5, detector.BarList.Last().EndPosition);
         }
@@ -108,14 +102,14 @@ namespace Ralnotec.Profiler.Tests
         [Fact]
         public void SlopeDetectorKeepsEachSampleOnceFromTheFirst()
         {
-            BarDetectorSlopeBased detector = Detect(new BarDetectorSlopeBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            BarDetectorSlopeBased detector = Detect(new BarDetectorSlopeBased(ErrorLogger.ErrorLogger.Instance), LibraryTests.BarProfile(4));
             Assert.Equal(210, detector.SampleStateList.Count);
         }
 
         [Fact]
         public void SlopeDetectorEndsEachBarAtItsGap()
         {
-            BarDetectorSlopeBased detector = Detect(new BarDetectorSlopeBased(ErrorLogger.ErrorLogger.Instance), Profile(4));
+            BarDetectorSlopeBased detector = Detect(new BarDetectorSlopeBased(ErrorLogger.ErrorLogger.Instance), LibraryTests.BarProfile(4));
             Assert.Equal(new[] { 5.0, 30.0, 55.0, 80.0 }, detector.BarList.Select(bar => bar.StartPosition));
             Assert.Equal(new[] { 25.0, 50.0, 75.0, 100.0 }, detector.BarList.Select(bar => bar.EndPosition));
         }

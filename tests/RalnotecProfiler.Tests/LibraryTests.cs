@@ -17,7 +17,7 @@ namespace Ralnotec.Profiler.Tests
         /// Samples every 0.5 mm over bars 20 mm wide with 5 mm V-shaped gaps 1.2 mm deep, starting
         /// and ending with a gap.
         /// </summary>
-        private static Sample[] BarProfile(int bars)
+        internal static Sample[] BarProfile(int bars)
         {
             return Enumerable.Range(0, bars * 50 + 10)
                 .Select(i => i * 0.5)

@@ -118,9 +118,6 @@ namespace Ralnotec.Profiler.Tests
 
     public class SetupTests
     {
-        [DllImport("mzapi.dll")]
-        private static extern bool GetMzioCtrl(ushort pin, ref ushort state);
-
         [Fact]
         public void OkWritesTheSettingsToTheConfigAndARestartShowsThemAgain()
         {
@@ -147,7 +144,7 @@ namespace Ralnotec.Profiler.Tests
                     Assert.False(options.Visible);
                     // As Back does, OK powers off the module that the setup screen powered on.
                     ushort power = 1;
-                    GetMzioCtrl((ushort)EMZIOControlPins.MZIO_MOD_PWR, ref power);
+                    StartupTests.GetMzioCtrl((ushort)EMZIOControlPins.MZIO_MOD_PWR, ref power);
                     Assert.Equal(0, power);
 
                     // A restart reads the file again.

@@ -98,7 +98,7 @@ namespace Ralnotec.Profiler.Tests
         }
 
         [DllImport("mzapi.dll")]
-        private static extern bool GetMzioCtrl(ushort pin, ref ushort state);
+        internal static extern bool GetMzioCtrl(ushort pin, ref ushort state);
 
         [Fact]
         public void ExitSavesTheMachinesPowersTheModuleOffAndCloses()

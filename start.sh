@@ -7,7 +7,7 @@ cd "$(dirname "$0")"
 export LC_ALL=C
 dotnet build Profiler.sln -nologo -v q
 root=$PWD
-cd 002_RalnotecProfiler/bin/Debug/net48
+cd RalnotecProfiler/bin/Debug/net48
 # A second start while the first runs leaves the first one's module in place.
 if [ ! -e COM1 ]; then
     socat PTY,link=COM1,raw,echo=0 EXEC:"mono $root/stubs/ModuleSimulator/bin/Debug/net48/ModuleSimulator.exe $*" &

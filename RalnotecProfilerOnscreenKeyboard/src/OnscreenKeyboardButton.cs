@@ -22,11 +22,9 @@ namespace Ralnotec.Profiler.OnscreenKeyboard
                 // Only ASCII 'A'–'Z' (65–90) are folded to lower case by adding 32, so the stored
                 // key is lower-case and Key adds case back from ShiftPressed. Wider chars are
                 // checked whole, so they are kept as they are.
-                byte key = (byte)_key;
                 if (_key >= 65 && _key <= 90)
                 {
-                    key += 32;
-                    _key = (char)key;
+                    _key = (char)(_key + 32);
                 }
                 SetButtonText();
             }

@@ -56,8 +56,8 @@ namespace Ralnotec.Profiler
                 if (_sampleStateList.Count > 0)
                 {
                     currentSlope
-                      = ((double)thisSample.Sample.Displacement - previousSampleState.Sample.Displacement)
-                      / ((double)thisSample.Sample.Position - previousSampleState.Sample.Position);
+                      = (thisSample.Sample.Displacement - previousSampleState.Sample.Displacement)
+                      / (thisSample.Sample.Position - previousSampleState.Sample.Position);
                 }
                 thisSample.Slope = currentSlope;
 

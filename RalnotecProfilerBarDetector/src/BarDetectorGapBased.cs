@@ -314,7 +314,7 @@ namespace Ralnotec.Profiler
                                     CurrentBar.SampleList.Add(bar.SampleList.Last());
                                     bar.SampleList.RemoveAt(bar.SampleList.Count - 1);
                                 }
-                                CurrentBar.SampleList.Sort((s1, s2) => { var retVal = s1.Position.CompareTo(s2.Position); return retVal; });
+                                CurrentBar.SampleList.Sort((s1, s2) => s1.Position.CompareTo(s2.Position));
                             }
                         }
                     }

@@ -27,8 +27,7 @@ public static class StatisticsHelpers
     {
         if (values.Count > 0 )
         {
-            var itemsToSort = values ;
-            var sortedItemList = ( from x in itemsToSort orderby x select x ).ToList<double>() ;        
+            var sortedItemList = ( from x in values orderby x select x ).ToList<double>() ;        
 
             // For 4 items the middle index is 1.5, which averages items 1 and 2. For 5 items it is
             // 2.0, which uses item 2 twice.

@@ -154,15 +154,15 @@ namespace Ralnotec.Profiler
                         {
                             // First bar. We don't know bar displacement or slopes, so just
                             // test for starting to go uphill
-                            double start, end;
+                            double slopeMean, slopeStdDev;
                             // No bar statistics exist yet, so the first bar is found from the
                             // steepest falling segment seen so far. First() throws if that segment
                             // list is empty.
-                            var sampleStateList = CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out start, out end);
-                            sampleStateList = (from s in sampleStateList
+                            var slopeSegments = CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out slopeMean, out slopeStdDev);
+                            slopeSegments = (from s in slopeSegments
                                                orderby s.Slope
                                                select s).ToList();
-                            var steepest = sampleStateList.First();
+                            var steepest = slopeSegments.First();
 
                             // kBarEndDownSlopeThreshold - this parameter was needed for some
                             // recordings to get the first bar aligned correctly. Without this the start of the

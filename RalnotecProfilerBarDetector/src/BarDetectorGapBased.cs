@@ -278,19 +278,19 @@ namespace Ralnotec.Profiler
                         //  On first and second bars, there shouldn't have been a previous upward slope.
                         //  On other bars, there is.
                         state.Explanation = "Previous upwards Slope";
-                        // 0.3 is used as a fraction of the average width, not as a standard
-                        // deviation. A bar more than 130% of the average is split at its lowest
+                        // widthTolerance is a fraction of the average width. A bar more than
+                        // 130% of the average is split at its lowest
                         // sample between 70% and 130% of the average from its start.
                         var avg = this.AllBarWidthAverage;
-                        double standardDeviations = 0.3;
-                        if (CurrentBar.Width > (avg * (1 + standardDeviations)))
+                        double widthTolerance = 0.3;
+                        if (CurrentBar.Width > (avg * (1 + widthTolerance)))
                         {
                             //  This bar is too long. Separate it.
                             double start = CurrentBar.StartPosition;
                             double end = CurrentBar.EndPosition;
 
-                            double searchStart = CurrentBar.StartPosition + (avg * (1 - standardDeviations));
-                            double searchEnd = CurrentBar.StartPosition + (avg * (1 + standardDeviations));
+                            double searchStart = CurrentBar.StartPosition + (avg * (1 - widthTolerance));
+                            double searchEnd = CurrentBar.StartPosition + (avg * (1 + widthTolerance));
                             var searchableSamples = CurrentBar.SampleList.Where(s => s.Position >= searchStart && s.Position <= searchEnd);
                             // If no samples fall in the search window, this placeholder stays and
                             // the bar is not split.

@@ -233,7 +233,7 @@ namespace Ralnotec.Profiler
                     {
                         // The end index is exclusive, so the sample just before the candidate,
                         // tested above, is left out of the leading statistics.
-                        var candidateSampleCount = GetSampleRangeStats(leadingSamplesStartIndex, leadingSamplesEndIndex, out leadingSampleAverage,
+                        var leadingSampleCount = GetSampleRangeStats(leadingSamplesStartIndex, leadingSamplesEndIndex, out leadingSampleAverage,
                             out leadingSampleStdDev, out leadingSamplesMinDisplacement);
 
                         // Starting at trailingSamplesStartIndex + 1 skips the two samples just
@@ -244,12 +244,12 @@ namespace Ralnotec.Profiler
 
                         // The candidate must be the lowest point in both windows. An empty window
                         // does not block it.
-                        if ((candidateSampleCount == 0 || leadingSamplesMinDisplacement >= _sampleStateList[localPeakIndex].Sample.Displacement) && 
+                        if ((leadingSampleCount == 0 || leadingSamplesMinDisplacement >= _sampleStateList[localPeakIndex].Sample.Displacement) && 
                             (trailingSampleCount==0 || trailingSampleMin >= _sampleStateList[localPeakIndex].Sample.Displacement)) 
                         {
                             gapDepthThresholdMultiplier = _defaultPeakStdDevThresholdFactor;
 
-                            leadingSampleDisplacementThreshold = candidateSampleCount > 0
+                            leadingSampleDisplacementThreshold = leadingSampleCount > 0
                                 ? gapDepthThresholdMultiplier * leadingSampleStdDev
                                 : double.NaN;
                             trailingSampleDisplacementThreshold = trailingSampleCount > 0
@@ -322,7 +322,7 @@ namespace Ralnotec.Profiler
                                 
                             }
 
-                            leadingSamplesDropThreshold = candidateSampleCount > 0
+                            leadingSamplesDropThreshold = leadingSampleCount > 0
                                 ? leadingSampleAverage - leadingSampleDisplacementThreshold
                                 : double.NaN; 
                             trailingSamplesDropThreshold = trailingSampleCount > 0

@@ -294,13 +294,13 @@ namespace Ralnotec.Profiler
                                 }
                                 else if ( percentageOfAverageBarWidth >= 0.8 && percentageOfAverageBarWidth <= 1.2)
                                 {
-                                     var val0 = percentageOfAverageBarWidth - 0.8;
-                                     var val1 = 1.2-0.8;
-                                     var val2 = val0 / val1;
+                                     var numerator = percentageOfAverageBarWidth - 0.8;
+                                     var denominator = 1.2-0.8;
+                                     var factor = numerator / denominator;
 
                                     // Linear ramp from 0.1 at 0.8 widths to 0.5 at 1.2 widths. For
                                     // example, 1.0 widths gives (0.2 / 0.4) * 0.4 + 0.1 = 0.3.
-                                    windowFactor = 0.1 + ((val2) * (0.4)); 
+                                    windowFactor = 0.1 + ((factor) * (0.4)); 
 
                                 }
                                 else

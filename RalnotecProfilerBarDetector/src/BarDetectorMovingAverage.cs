@@ -516,7 +516,7 @@ namespace Ralnotec.Profiler
         }
 
 
-        private int GetSampleRangeStats(int startIndex, int endIndex, out double leadingSampleAverage, out double leadingSampleStdDev, out double leadingSampleMin)
+        private int GetSampleRangeStats(int startIndex, int endIndex, out double rangeAverage, out double rangeStdDev, out double rangeMin)
         {
             bool bDebug = false;
 
@@ -530,21 +530,21 @@ namespace Ralnotec.Profiler
 
             if (sampleList.Count > 0)
             {
-                leadingSampleAverage = StatisticsHelpers.Mean(sampleList);
-                leadingSampleStdDev = StatisticsHelpers.StandardDeviation(sampleList);
-                leadingSampleMin = sampleList.Min();
+                rangeAverage = StatisticsHelpers.Mean(sampleList);
+                rangeStdDev = StatisticsHelpers.StandardDeviation(sampleList);
+                rangeMin = sampleList.Min();
 
 
                 if (bDebug)
                 {
-                    Debug.WriteLine("FindGap(): Sample Range Stats Start index: " + startIndex + " (" + _sampleStateList[startIndex].Sample.Position + "), End index: " + endIndex + " (" + _sampleStateList[endIndex].Sample.Position + "), Average: " + leadingSampleAverage + ", Std Dev: " + leadingSampleStdDev + ", Min Displacement: " + leadingSampleMin);
+                    Debug.WriteLine("FindGap(): Sample Range Stats Start index: " + startIndex + " (" + _sampleStateList[startIndex].Sample.Position + "), End index: " + endIndex + " (" + _sampleStateList[endIndex].Sample.Position + "), Average: " + rangeAverage + ", Std Dev: " + rangeStdDev + ", Min Displacement: " + rangeMin);
                 }
             }
             else
             {
-                leadingSampleAverage = Double.NaN;
-                leadingSampleStdDev = Double.NaN;
-                leadingSampleMin = Double.NaN;
+                rangeAverage = Double.NaN;
+                rangeStdDev = Double.NaN;
+                rangeMin = Double.NaN;
 
 
             }

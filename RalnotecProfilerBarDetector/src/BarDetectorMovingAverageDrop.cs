@@ -534,7 +534,7 @@ namespace Ralnotec.Profiler
         /// Is set the the minimum Displacement value found within the leading or trailing sample ranges.
         /// </summary>
         /// <returns>The count of the number of samples that the gap comprises.</returns>
-        private int GetSampleRangeStats(int startIndex, int endIndex, out double leadingSampleAverage, out double leadingSampleStdDev, out double leadingSampleMin)
+        private int GetSampleRangeStats(int startIndex, int endIndex, out double rangeAverage, out double rangeStdDev, out double rangeMin)
         {
             bool verboseDiagnostics = false;
             
@@ -547,27 +547,27 @@ namespace Ralnotec.Profiler
 
             if (sampleList.Count > 0)
             {
-                leadingSampleAverage = StatisticsHelpers.Mean(sampleList);
-                leadingSampleStdDev = StatisticsHelpers.StandardDeviation(sampleList);
-                leadingSampleMin = sampleList.Min();
+                rangeAverage = StatisticsHelpers.Mean(sampleList);
+                rangeStdDev = StatisticsHelpers.StandardDeviation(sampleList);
+                rangeMin = sampleList.Min();
 
                 if (verboseDiagnostics)
                 {
                     System.Diagnostics.Debug.WriteLine("FindGap(): Sample Range Stats " +
                         "Start index: " + startIndex + " (" + _sampleStateList[startIndex].Sample.Position +
                         "), End index: " + endIndex + " (" + _sampleStateList[endIndex].Sample.Position +
-                        "), Average: " + leadingSampleAverage +
-                        ", Std Dev: " + leadingSampleStdDev +
-                        ", Min Displacement: " + leadingSampleMin);
+                        "), Average: " + rangeAverage +
+                        ", Std Dev: " + rangeStdDev +
+                        ", Min Displacement: " + rangeMin);
                 }
             }
             else
             {
                 // An empty range reports NaN, and its count of 0 tells the caller to ignore that
                 // side.
-                leadingSampleAverage = Double.NaN;
-                leadingSampleStdDev = Double.NaN;
-                leadingSampleMin = Double.NaN;
+                rangeAverage = Double.NaN;
+                rangeStdDev = Double.NaN;
+                rangeMin = Double.NaN;
             }
 
             return sampleList.Count;

@@ -194,14 +194,14 @@ namespace Ralnotec.Profiler
             {
 
                 // At index 0 the sample is compared with itself; the >= below still accepts it.
-                int thisPositionIndex = (targetIndex > 0 ? targetIndex - 1 : 0);
+                int previousPositionIndex = (targetIndex > 0 ? targetIndex - 1 : 0);
                 // At the last index the next sample is the target itself, and the strict > then
                 // fails, so the final sample can never be a peak.
                 int nextPositionIndex = (targetIndex < _sampleStateList.Count-1 ? targetIndex + 1 : targetIndex);
 
 
                 // verify it's a local peak
-                if (_sampleStateList[thisPositionIndex].Sample.Displacement >=
+                if (_sampleStateList[previousPositionIndex].Sample.Displacement >=
                     _sampleStateList[targetIndex].Sample.Displacement &&
                     _sampleStateList[nextPositionIndex].Sample.Displacement >
                     _sampleStateList[targetIndex].Sample.Displacement)
@@ -218,7 +218,7 @@ namespace Ralnotec.Profiler
                     try
                     {
                         // find leading gap
-                        int leadingSampleCount = GetSampleRangeStats(startIndex, thisPositionIndex - 1, out leadingAverage,
+                        int leadingSampleCount = GetSampleRangeStats(startIndex, previousPositionIndex - 1, out leadingAverage,
                             out leadingStdDev, out leadingMin);
 
                         int trailingSampleCount = GetSampleRangeStats(nextPositionIndex + 1, endIndex, out trailingAverage,

@@ -691,7 +691,7 @@ namespace Ralnotec.Profiler
 
         private double GetAverageBarWidth(out double standardDeviation, bool excludeLastBar)
         {
-            double averagePosition = double.NaN;
+            double averageBarWidth = double.NaN;
 
             standardDeviation = double.NaN;
 
@@ -706,8 +706,8 @@ namespace Ralnotec.Profiler
             // position, with a fifth of that as the deviation.
             if (list.Count == 1)
             {
-                averagePosition = list[0].Sample.Position * 2;
-                standardDeviation = averagePosition/5;
+                averageBarWidth = list[0].Sample.Position * 2;
+                standardDeviation = averageBarWidth/5;
             }
             else
             {
@@ -727,13 +727,13 @@ namespace Ralnotec.Profiler
                 // With no widths, the average and the deviation stay NaN.
                 if (widthList.Count > 0)
                 {
-                    averagePosition = StatisticsHelpers.Mean(widthList);
+                    averageBarWidth = StatisticsHelpers.Mean(widthList);
                     standardDeviation = StatisticsHelpers.StandardDeviation(widthList);
                 }
 
             }
 
-            return averagePosition;
+            return averageBarWidth;
         }
 
 

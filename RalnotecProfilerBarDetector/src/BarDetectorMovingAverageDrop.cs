@@ -803,11 +803,11 @@ namespace Ralnotec.Profiler
             {
                 // Each gap sample counts as one bar, so the trailing samples after the last gap
                 // are not counted.
-                var _peakSampleStateList = from sampleState in _sampleStateList
+                var peakSampleStateList = from sampleState in _sampleStateList
                                            where sampleState.IsPeak
                                            select sampleState;
 
-                return _peakSampleStateList.Count();
+                return peakSampleStateList.Count();
 
             }
         }

@@ -154,15 +154,15 @@ namespace Ralnotec.Profiler
                         {
                             // First bar. We don't know bar displacement or slopes, so just
                             // test for starting to go uphill
-                            double start, end;
+                            double slopeMean, slopeStdDev;
                             // No bar statistics exist yet, so the first bar is found from the
                             // steepest falling segment seen so far. First() throws if that segment
                             // list is empty.
-                            var sampleStateList = CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out start, out end);
-                            sampleStateList = (from s in sampleStateList
+                            var slopeSegments = CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out slopeMean, out slopeStdDev);
+                            slopeSegments = (from s in slopeSegments
                                                orderby s.Slope
                                                select s).ToList();
-                            var steepest = sampleStateList.First();
+                            var steepest = slopeSegments.First();
 
                             // kBarEndDownSlopeThreshold - this parameter was needed for some
                             // recordings to get the first bar aligned correctly. Without this the start of the
@@ -278,19 +278,19 @@ namespace Ralnotec.Profiler
                         //  On first and second bars, there shouldn't have been a previous upward slope.
                         //  On other bars, there is.
                         state.Explanation = "Previous upwards Slope";
-                        // 0.3 is used as a fraction of the average width, not as a standard
-                        // deviation. A bar more than 130% of the average is split at its lowest
+                        // widthTolerance is a fraction of the average width. A bar more than
+                        // 130% of the average is split at its lowest
                         // sample between 70% and 130% of the average from its start.
                         var avg = this.AllBarWidthAverage;
-                        double standardDeviations = 0.3;
-                        if (CurrentBar.Width > (avg * (1 + standardDeviations)))
+                        double widthTolerance = 0.3;
+                        if (CurrentBar.Width > (avg * (1 + widthTolerance)))
                         {
                             //  This bar is too long. Separate it.
                             double start = CurrentBar.StartPosition;
                             double end = CurrentBar.EndPosition;
 
-                            double searchStart = CurrentBar.StartPosition + (avg * (1 - standardDeviations));
-                            double searchEnd = CurrentBar.StartPosition + (avg * (1 + standardDeviations));
+                            double searchStart = CurrentBar.StartPosition + (avg * (1 - widthTolerance));
+                            double searchEnd = CurrentBar.StartPosition + (avg * (1 + widthTolerance));
                             var searchableSamples = CurrentBar.SampleList.Where(s => s.Position >= searchStart && s.Position <= searchEnd);
                             // If no samples fall in the search window, this placeholder stays and
                             // the bar is not split.
@@ -314,7 +314,7 @@ namespace Ralnotec.Profiler
                                     CurrentBar.SampleList.Add(bar.SampleList.Last());
                                     bar.SampleList.RemoveAt(bar.SampleList.Count - 1);
                                 }
-                                CurrentBar.SampleList.Sort((s1, s2) => { var retVal = s1.Position.CompareTo(s2.Position); return retVal; });
+                                CurrentBar.SampleList.Sort((s1, s2) => s1.Position.CompareTo(s2.Position));
                             }
                         }
                     }

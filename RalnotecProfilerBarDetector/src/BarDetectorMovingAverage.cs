@@ -233,7 +233,7 @@ namespace Ralnotec.Profiler
                     {
                         // The end index is exclusive, so the sample just before the candidate,
                         // tested above, is left out of the leading statistics.
-                        var candidateSampleCount = GetSampleRangeStats(leadingSamplesStartIndex, leadingSamplesEndIndex, out leadingSampleAverage,
+                        var leadingSampleCount = GetSampleRangeStats(leadingSamplesStartIndex, leadingSamplesEndIndex, out leadingSampleAverage,
                             out leadingSampleStdDev, out leadingSamplesMinDisplacement);
 
                         // Starting at trailingSamplesStartIndex + 1 skips the two samples just
@@ -244,12 +244,12 @@ namespace Ralnotec.Profiler
 
                         // The candidate must be the lowest point in both windows. An empty window
                         // does not block it.
-                        if ((candidateSampleCount == 0 || leadingSamplesMinDisplacement >= _sampleStateList[localPeakIndex].Sample.Displacement) && 
+                        if ((leadingSampleCount == 0 || leadingSamplesMinDisplacement >= _sampleStateList[localPeakIndex].Sample.Displacement) && 
                             (trailingSampleCount==0 || trailingSampleMin >= _sampleStateList[localPeakIndex].Sample.Displacement)) 
                         {
                             gapDepthThresholdMultiplier = _defaultPeakStdDevThresholdFactor;
 
-                            leadingSampleDisplacementThreshold = candidateSampleCount > 0
+                            leadingSampleDisplacementThreshold = leadingSampleCount > 0
                                 ? gapDepthThresholdMultiplier * leadingSampleStdDev
                                 : double.NaN;
                             trailingSampleDisplacementThreshold = trailingSampleCount > 0
@@ -294,13 +294,13 @@ namespace Ralnotec.Profiler
                                 }
                                 else if ( percentageOfAverageBarWidth >= 0.8 && percentageOfAverageBarWidth <= 1.2)
                                 {
-                                     var val0 = percentageOfAverageBarWidth - 0.8;
-                                     var val1 = 1.2-0.8;
-                                     var val2 = val0 / val1;
+                                     var numerator = percentageOfAverageBarWidth - 0.8;
+                                     var denominator = 1.2-0.8;
+                                     var factor = numerator / denominator;
 
                                     // Linear ramp from 0.1 at 0.8 widths to 0.5 at 1.2 widths. For
                                     // example, 1.0 widths gives (0.2 / 0.4) * 0.4 + 0.1 = 0.3.
-                                    windowFactor = 0.1 + ((val2) * (0.4)); 
+                                    windowFactor = 0.1 + ((factor) * (0.4)); 
 
                                 }
                                 else
@@ -322,7 +322,7 @@ namespace Ralnotec.Profiler
                                 
                             }
 
-                            leadingSamplesDropThreshold = candidateSampleCount > 0
+                            leadingSamplesDropThreshold = leadingSampleCount > 0
                                 ? leadingSampleAverage - leadingSampleDisplacementThreshold
                                 : double.NaN; 
                             trailingSamplesDropThreshold = trailingSampleCount > 0
@@ -516,7 +516,7 @@ namespace Ralnotec.Profiler
         }
 
 
-        private int GetSampleRangeStats(int startIndex, int endIndex, out double leadingSampleAverage, out double leadingSampleStdDev, out double leadingSampleMin)
+        private int GetSampleRangeStats(int startIndex, int endIndex, out double rangeAverage, out double rangeStdDev, out double rangeMin)
         {
             bool bDebug = false;
 
@@ -530,21 +530,21 @@ namespace Ralnotec.Profiler
 
             if (sampleList.Count > 0)
             {
-                leadingSampleAverage = StatisticsHelpers.Mean(sampleList);
-                leadingSampleStdDev = StatisticsHelpers.StandardDeviation(sampleList);
-                leadingSampleMin = sampleList.Min();
+                rangeAverage = StatisticsHelpers.Mean(sampleList);
+                rangeStdDev = StatisticsHelpers.StandardDeviation(sampleList);
+                rangeMin = sampleList.Min();
 
 
                 if (bDebug)
                 {
-                    Debug.WriteLine("FindGap(): Sample Range Stats Start index: " + startIndex + " (" + _sampleStateList[startIndex].Sample.Position + "), End index: " + endIndex + " (" + _sampleStateList[endIndex].Sample.Position + "), Average: " + leadingSampleAverage + ", Std Dev: " + leadingSampleStdDev + ", Min Displacement: " + leadingSampleMin);
+                    Debug.WriteLine("FindGap(): Sample Range Stats Start index: " + startIndex + " (" + _sampleStateList[startIndex].Sample.Position + "), End index: " + endIndex + " (" + _sampleStateList[endIndex].Sample.Position + "), Average: " + rangeAverage + ", Std Dev: " + rangeStdDev + ", Min Displacement: " + rangeMin);
                 }
             }
             else
             {
-                leadingSampleAverage = Double.NaN;
-                leadingSampleStdDev = Double.NaN;
-                leadingSampleMin = Double.NaN;
+                rangeAverage = Double.NaN;
+                rangeStdDev = Double.NaN;
+                rangeMin = Double.NaN;
 
 
             }

@@ -194,14 +194,14 @@ namespace Ralnotec.Profiler
             {
 
                 // At index 0 the sample is compared with itself; the >= below still accepts it.
-                int thisPositionIndex = (targetIndex > 0 ? targetIndex - 1 : 0);
+                int previousPositionIndex = (targetIndex > 0 ? targetIndex - 1 : 0);
                 // At the last index the next sample is the target itself, and the strict > then
                 // fails, so the final sample can never be a peak.
                 int nextPositionIndex = (targetIndex < _sampleStateList.Count-1 ? targetIndex + 1 : targetIndex);
 
 
                 // verify it's a local peak
-                if (_sampleStateList[thisPositionIndex].Sample.Displacement >=
+                if (_sampleStateList[previousPositionIndex].Sample.Displacement >=
                     _sampleStateList[targetIndex].Sample.Displacement &&
                     _sampleStateList[nextPositionIndex].Sample.Displacement >
                     _sampleStateList[targetIndex].Sample.Displacement)
@@ -218,7 +218,7 @@ namespace Ralnotec.Profiler
                     try
                     {
                         // find leading gap
-                        int leadingSampleCount = GetSampleRangeStats(startIndex, thisPositionIndex - 1, out leadingAverage,
+                        int leadingSampleCount = GetSampleRangeStats(startIndex, previousPositionIndex - 1, out leadingAverage,
                             out leadingStdDev, out leadingMin);
 
                         int trailingSampleCount = GetSampleRangeStats(nextPositionIndex + 1, endIndex, out trailingAverage,
@@ -534,7 +534,7 @@ namespace Ralnotec.Profiler
         /// Is set the the minimum Displacement value found within the leading or trailing sample ranges.
         /// </summary>
         /// <returns>The count of the number of samples that the gap comprises.</returns>
-        private int GetSampleRangeStats(int startIndex, int endIndex, out double leadingSampleAverage, out double leadingSampleStdDev, out double leadingSampleMin)
+        private int GetSampleRangeStats(int startIndex, int endIndex, out double rangeAverage, out double rangeStdDev, out double rangeMin)
         {
             bool verboseDiagnostics = false;
             
@@ -547,27 +547,27 @@ namespace Ralnotec.Profiler
 
             if (sampleList.Count > 0)
             {
-                leadingSampleAverage = StatisticsHelpers.Mean(sampleList);
-                leadingSampleStdDev = StatisticsHelpers.StandardDeviation(sampleList);
-                leadingSampleMin = sampleList.Min();
+                rangeAverage = StatisticsHelpers.Mean(sampleList);
+                rangeStdDev = StatisticsHelpers.StandardDeviation(sampleList);
+                rangeMin = sampleList.Min();
 
                 if (verboseDiagnostics)
                 {
                     System.Diagnostics.Debug.WriteLine("FindGap(): Sample Range Stats " +
                         "Start index: " + startIndex + " (" + _sampleStateList[startIndex].Sample.Position +
                         "), End index: " + endIndex + " (" + _sampleStateList[endIndex].Sample.Position +
-                        "), Average: " + leadingSampleAverage +
-                        ", Std Dev: " + leadingSampleStdDev +
-                        ", Min Displacement: " + leadingSampleMin);
+                        "), Average: " + rangeAverage +
+                        ", Std Dev: " + rangeStdDev +
+                        ", Min Displacement: " + rangeMin);
                 }
             }
             else
             {
                 // An empty range reports NaN, and its count of 0 tells the caller to ignore that
                 // side.
-                leadingSampleAverage = Double.NaN;
-                leadingSampleStdDev = Double.NaN;
-                leadingSampleMin = Double.NaN;
+                rangeAverage = Double.NaN;
+                rangeStdDev = Double.NaN;
+                rangeMin = Double.NaN;
             }
 
             return sampleList.Count;
@@ -691,7 +691,7 @@ namespace Ralnotec.Profiler
 
         private double GetAverageBarWidth(out double standardDeviation, bool excludeLastBar)
         {
-            double averagePosition = double.NaN;
+            double averageBarWidth = double.NaN;
 
             standardDeviation = double.NaN;
 
@@ -706,8 +706,8 @@ namespace Ralnotec.Profiler
             // position, with a fifth of that as the deviation.
             if (list.Count == 1)
             {
-                averagePosition = list[0].Sample.Position * 2;
-                standardDeviation = averagePosition/5;
+                averageBarWidth = list[0].Sample.Position * 2;
+                standardDeviation = averageBarWidth/5;
             }
             else
             {
@@ -727,13 +727,13 @@ namespace Ralnotec.Profiler
                 // With no widths, the average and the deviation stay NaN.
                 if (widthList.Count > 0)
                 {
-                    averagePosition = StatisticsHelpers.Mean(widthList);
+                    averageBarWidth = StatisticsHelpers.Mean(widthList);
                     standardDeviation = StatisticsHelpers.StandardDeviation(widthList);
                 }
 
             }
 
-            return averagePosition;
+            return averageBarWidth;
         }
 
 
@@ -803,11 +803,11 @@ namespace Ralnotec.Profiler
             {
                 // Each gap sample counts as one bar, so the trailing samples after the last gap
                 // are not counted.
-                var _peakSampleStateList = from sampleState in _sampleStateList
+                var peakSampleStateList = from sampleState in _sampleStateList
                                            where sampleState.IsPeak
                                            select sampleState;
 
-                return _peakSampleStateList.Count();
+                return peakSampleStateList.Count();
 
             }
         }

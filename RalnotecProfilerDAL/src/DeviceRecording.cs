@@ -74,19 +74,19 @@ namespace Ralnotec.Profiler.DAL
 			var startBar = 0;
 			var endBar = 0;
 
-			for (int Bar = Bars.Count, i = 0; i < Bar; i++) {
+			for (int BarCount = Bars.Count, i = 0; i < BarCount; i++) {
 				int next = i + 1;
 
-				if (next == Bar) {
+				if (next == BarCount) {
 					if (MeasuredExactlyOneRevolution)
-						next = next % Bar;
+						next = next % BarCount;
 					else next = i;
 				}
 				// The strict greater-than keeps the first pair when several pairs tie.
 				if (Math.Abs(Bars[i].Displ - Bars[next].Displ) > maxBarToBar) {
 					maxBarToBar = Math.Abs(Bars[i].Displ - Bars[next].Displ);
 					startBar = i;
-					endBar = next % Bar;
+					endBar = next % BarCount;
 				}
 			}
 			StartBar = startBar;

@@ -33,52 +33,52 @@ namespace Ralnotec.Profiler.DAL
 
 
 
-        public void SerializeToFile(StreamWriter StreamWriter, DeviceRecording recording)
+        public void SerializeToFile(StreamWriter streamWriter, DeviceRecording recording)
         {
-            StreamWriter.WriteLine("ID" + kSepchar + recording.ID);
-            StreamWriter.WriteLine("DeviceID" + kSepchar + recording.DeviceID);
-            StreamWriter.WriteLine("MachineName" + kSepchar + recording.MachineName);
-            StreamWriter.WriteLine("FolderName" + kSepchar + recording.FolderName);
+            streamWriter.WriteLine("ID" + kSepchar + recording.ID);
+            streamWriter.WriteLine("DeviceID" + kSepchar + recording.DeviceID);
+            streamWriter.WriteLine("MachineName" + kSepchar + recording.MachineName);
+            streamWriter.WriteLine("FolderName" + kSepchar + recording.FolderName);
 
-            StreamWriter.WriteLine("RecordingDatetimeStart" + kSepchar + recording.RecordingDatetimeStart.ToString(kDateFormat, kFileCulture));
-            StreamWriter.WriteLine("RecordingDatetimeEnd" + kSepchar + recording.RecordingDatetimeEnd.ToString(kDateFormat, kFileCulture));
-            StreamWriter.WriteLine("RecordingDatetimeCreated" + kSepchar + recording.RecordingDatetimeCreated.ToString(kDateFormat, kFileCulture));
+            streamWriter.WriteLine("RecordingDatetimeStart" + kSepchar + recording.RecordingDatetimeStart.ToString(kDateFormat, kFileCulture));
+            streamWriter.WriteLine("RecordingDatetimeEnd" + kSepchar + recording.RecordingDatetimeEnd.ToString(kDateFormat, kFileCulture));
+            streamWriter.WriteLine("RecordingDatetimeCreated" + kSepchar + recording.RecordingDatetimeCreated.ToString(kDateFormat, kFileCulture));
 
-            StreamWriter.WriteLine("RecordingGroupID" + kSepchar + recording.RecordingGroupID);
+            streamWriter.WriteLine("RecordingGroupID" + kSepchar + recording.RecordingGroupID);
 
             // A null RecordingDatetimeLastSaved writes no line at all, and on reading it stays at
             // the DeviceRecording default.
             if (recording.RecordingDatetimeLastSaved != null)
             {
-                StreamWriter.WriteLine("RecordingDatetimeLastSaved" + kSepchar + ((DateTime) recording.RecordingDatetimeLastSaved).ToString(kDateFormat, kFileCulture));
+                streamWriter.WriteLine("RecordingDatetimeLastSaved" + kSepchar + ((DateTime) recording.RecordingDatetimeLastSaved).ToString(kDateFormat, kFileCulture));
             }
 
-            StreamWriter.WriteLine("RecordingNotes" + kSepchar + recording.RecordingNotes);
-            StreamWriter.WriteLine("UserCreatedBy" + kSepchar + recording.UserCreatedBy);
+            streamWriter.WriteLine("RecordingNotes" + kSepchar + recording.RecordingNotes);
+            streamWriter.WriteLine("UserCreatedBy" + kSepchar + recording.UserCreatedBy);
             // Written as the enum's number, for example Bars becomes 1. Reordering eRecordingType
             // changes what existing files mean.
-            StreamWriter.WriteLine("RecordingType" + kSepchar + (int) recording.RecordingType);
-            StreamWriter.WriteLine("AutostopBarCount" + kSepchar + recording.AutostopBarCount);
+            streamWriter.WriteLine("RecordingType" + kSepchar + (int) recording.RecordingType);
+            streamWriter.WriteLine("AutostopBarCount" + kSepchar + recording.AutostopBarCount);
             // A null nullable writes as an empty value, for example "AutostopCircumference,". The
             // reader turns an empty value back into null.
-            StreamWriter.WriteLine("AutostopCircumference" + kSepchar + Convert.ToString(recording.AutostopCircumference, kFileCulture));
-            StreamWriter.WriteLine("RecordedSingleRevolution" + kSepchar + (recording.MeasuredExactlyOneRevolution ? "Y" : "N"));
-            StreamWriter.WriteLine("MinSensorDisplacement" + kSepchar + recording.MinSensorDisplacement.ToString(kFileCulture));
-            StreamWriter.WriteLine("MaxSensorDisplacement" + kSepchar + recording.MaxSensorDisplacement.ToString(kFileCulture));
+            streamWriter.WriteLine("AutostopCircumference" + kSepchar + Convert.ToString(recording.AutostopCircumference, kFileCulture));
+            streamWriter.WriteLine("RecordedSingleRevolution" + kSepchar + (recording.MeasuredExactlyOneRevolution ? "Y" : "N"));
+            streamWriter.WriteLine("MinSensorDisplacement" + kSepchar + recording.MinSensorDisplacement.ToString(kFileCulture));
+            streamWriter.WriteLine("MaxSensorDisplacement" + kSepchar + recording.MaxSensorDisplacement.ToString(kFileCulture));
 
-            StreamWriter.WriteLine("Bars" + kSepchar + recording.Bars.Count);
-            StreamWriter.WriteLine("Samples" + kSepchar + recording.RecordingSamples.Count);
+            streamWriter.WriteLine("Bars" + kSepchar + recording.Bars.Count);
+            streamWriter.WriteLine("Samples" + kSepchar + recording.RecordingSamples.Count);
 
             foreach (Bar bar in recording.Bars)
             {
                 // Each row ends with a trailing comma, so splitting gives one extra empty field
                 // that the reader ignores. Numbers use the file culture, so a comma decimal
                 // separator never shifts the fields.
-                StreamWriter.WriteLine("Bar" + kSepchar + bar.Sequence + kSepchar + bar.StartPos.ToString(kFileCulture) + kSepchar + bar.EndPos.ToString(kFileCulture) + kSepchar + bar.MinDispl.ToString(kFileCulture) + kSepchar + bar.MaxDispl.ToString(kFileCulture) + kSepchar);
+                streamWriter.WriteLine("Bar" + kSepchar + bar.Sequence + kSepchar + bar.StartPos.ToString(kFileCulture) + kSepchar + bar.EndPos.ToString(kFileCulture) + kSepchar + bar.MinDispl.ToString(kFileCulture) + kSepchar + bar.MaxDispl.ToString(kFileCulture) + kSepchar);
             }
             foreach (Sample sample in recording.RecordingSamples)
             {
-                StreamWriter.WriteLine("Sample" + kSepchar + sample.Position.ToString(kFileCulture) + kSepchar + sample.Displacement.ToString(kFileCulture) + kSepchar);
+                streamWriter.WriteLine("Sample" + kSepchar + sample.Position.ToString(kFileCulture) + kSepchar + sample.Displacement.ToString(kFileCulture) + kSepchar);
             }
         }
 

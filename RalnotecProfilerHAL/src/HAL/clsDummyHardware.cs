@@ -65,15 +65,15 @@ namespace Ralnotec.Profiler.HAL
                 {
                     // The target is drawn from [-amount, 1.1*amount). Subtracting lastValue makes
                     // Value land on that target rather than offset from it.
-                    double positiveChange = NextDouble(0 - stepChangeAmount, stepChangeAmount * 1.1) - lastValue;
+                    double stepChange = NextDouble(0 - stepChangeAmount, stepChangeAmount * 1.1) - lastValue;
 
-                    Value = Value + positiveChange;
+                    Value = Value + stepChange;
 
                 }
                 // Drift is drawn from [-drift, 1.2*drift), so the sequence tends to creep upward.
                 // Drift must be positive or NextDouble throws.
-                double negativeChange = NextDouble(0 - drift, drift * 1.2);
-                Value = Value + negativeChange;
+                double driftChange = NextDouble(0 - drift, drift * 1.2);
+                Value = Value + driftChange;
                 if (Value < GetSensorMinDisplacement()) Value = GetSensorMinDisplacement();
                 else if (Value > GetSensorMaxDisplacement()) Value = GetSensorMaxDisplacement();
             }

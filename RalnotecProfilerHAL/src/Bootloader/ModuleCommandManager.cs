@@ -423,14 +423,13 @@ namespace Ralnotec.Profiler.Bootloader
                     byte[] arrSeconds = BitConverter.GetBytes(intSeconds);
                     // Sent with the most significant byte first, so 300 seconds becomes 0x01 0x2C.
                     if (BitConverter.IsLittleEndian) Array.Reverse(arrSeconds); // Motorola format - MSB first
-                    byte[] arrSecondsParam = arrSeconds;
-                    if (arrSecondsParam.GetLength(0) != 2)
+                    if (arrSeconds.GetLength(0) != 2)
                     {
                         throw new ApplicationException("Unexpected error setting Inactivity Timeout: Expected 2 byte Seconds value but received " +
-                                                        arrSecondsParam.GetLength(0));
+                                                        arrSeconds.GetLength(0));
                     }
-                    command.Add(arrSecondsParam[0]);
-                    command.Add(arrSecondsParam[1]);
+                    command.Add(arrSeconds[0]);
+                    command.Add(arrSeconds[1]);
                     break;
                 case ModuleCommand.SetSerialAndHardwareRevision:
                     List<uint> parameters = (List<uint>)param;

@@ -277,8 +277,7 @@ namespace Ralnotec.Profiler.HAL
 						fwUpdateProgress.Stage = "Writing to flash: " + hexLine.TextASCII.Substring( 1, 5 );
 						// lineCount starts at 1, so the first line already shows progress. For
 						// example, line 50 of 200 reports 25, and the last line reports 100.
-						double tmpPct = ( (double)( lineCount ) / (double)totalLines ) * 100;
-						fwUpdateProgress.ProgressPercent = Convert.ToInt32(tmpPct);
+						fwUpdateProgress.ProgressPercent = Convert.ToInt32( ( (double)( lineCount ) / (double)totalLines ) * 100 );
 						progressUpdater( fwUpdateProgress );
 
 						_bootloaderCommandManager.SendCommand( BootloaderCommandManager.Command.WriteHex, hexLine.TextHex );
@@ -357,8 +356,7 @@ namespace Ralnotec.Profiler.HAL
 
 				// The first four bytes are read as a float displacement in mm. Any extra bytes are
 				// ignored.
-				float f1 = BitConverter.ToSingle( retbuf, 0 );
-				ret = f1;
+				ret = BitConverter.ToSingle( retbuf, 0 );
 				
                 Debug.WriteLine("GetSensorDisplacement returning " + ret);   // return in mm
                 return ret;
@@ -526,8 +524,7 @@ namespace Ralnotec.Profiler.HAL
 
 				// BitConverter uses the platform byte order, which must match how the module sends
 				// the serial number.
-				ulong tempLong = BitConverter.ToUInt32( retbuf, i ); 
-				_moduleSerialNumber = (int)tempLong; i+=4;
+				_moduleSerialNumber = (int)BitConverter.ToUInt32( retbuf, i ); i+=4;
 
 				int hwRev = retList[ i++ ];
 				// The hardware revision is packed as major*10+minor. For example, 23 gives v2.3.
@@ -706,8 +703,7 @@ namespace Ralnotec.Profiler.HAL
 						// Bytes 0-1 are a position count, scaled by PositionSize. Bytes 2-5 are
 						// the displacement float, and bytes 6-7 are the count of samples still
 						// remaining.
-						ushort tempPosit = BitConverter.ToUInt16( retbuf, 0 );
-						position = tempPosit * PositionSize;
+						position = BitConverter.ToUInt16( retbuf, 0 ) * PositionSize;
 						displacement = BitConverter.ToSingle(retbuf, 2);
 						remainingData = BitConverter.ToInt16(retbuf, 6);
 					}
@@ -823,8 +819,7 @@ namespace Ralnotec.Profiler.HAL
 
 			if ( !MzioCtrl(iPin, iState ) )
 			{
-				int code = 1;
-				throw new Win32Exception(code, "Internal error: MzioCtrl() failed, Pin = " + Pin + ", State = " + State );
+				throw new Win32Exception(1, "Internal error: MzioCtrl() failed, Pin = " + Pin + ", State = " + State );
 			}
 		}
 
@@ -835,8 +830,7 @@ namespace Ralnotec.Profiler.HAL
 
 			if ( !GetMzioCtrl(iPin, ref state ) )
 			{
-				int code = 1;
-				throw new Win32Exception(code, "Internal error: GetMzioCtrl() failed, Pin = " + Pin + ", State = " + state );
+				throw new Win32Exception(1, "Internal error: GetMzioCtrl() failed, Pin = " + Pin + ", State = " + state );
 			}
 			
 			Debug.WriteLine("GetGPIOPin result = " + state );

@@ -104,9 +104,7 @@ namespace Ralnotec.Profiler.HAL
             Position = lastPosition;
             lastPosition = lastPosition + 0.1;
 
-            double dblDisplacement = this.GetSensorDisplacement(true);
-
-            Displacement = dblDisplacement;
+            Displacement = this.GetSensorDisplacement(true);
             remaining_data = _remainingData;
 
             return true;

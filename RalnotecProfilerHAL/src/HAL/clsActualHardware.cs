@@ -277,7 +277,7 @@ namespace Ralnotec.Profiler.HAL
 						fwUpdateProgress.Stage = "Writing to flash: " + hexLine.TextASCII.Substring( 1, 5 );
 						// lineCount starts at 1, so the first line already shows progress. For
 						// example, line 50 of 200 reports 25, and the last line reports 100.
-						fwUpdateProgress.ProgressPercent = Convert.ToInt32( ( (double)( lineCount ) / (double)totalLines ) * 100 );
+						fwUpdateProgress.ProgressPercent = Convert.ToInt32( ( (double)( lineCount ) / totalLines ) * 100 );
 						progressUpdater( fwUpdateProgress );
 
 						_bootloaderCommandManager.SendCommand( BootloaderCommandManager.Command.WriteHex, hexLine.TextHex );
@@ -382,7 +382,7 @@ namespace Ralnotec.Profiler.HAL
 			List<uint> parAry = new List<uint>();
 			// A null serial number resends the value last read from the module, so only the
 			// revision changes.
-			parAry.Add((uint)(serialNumber ?? (uint)_moduleSerialNumber));
+			parAry.Add(serialNumber ?? (uint)_moduleSerialNumber);
 			if ( hardwareMajor != null && hardwareMinor != null )
 				parAry.Add((uint)(hardwareMajor.Value * 10 + hardwareMinor.Value));
 			else
@@ -591,7 +591,7 @@ namespace Ralnotec.Profiler.HAL
 
 					// The first two response bytes are the major and minor version. Any further
 					// bytes are ignored.
-					ret = new Version( (int)bootResponse[ 0 ], (int)bootResponse[ 1 ] );
+					ret = new Version( bootResponse[ 0 ], bootResponse[ 1 ] );
                     Debug.WriteLine( "GetBootloaderVersion returning v" + ret );
 
                 }

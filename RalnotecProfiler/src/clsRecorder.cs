@@ -138,7 +138,7 @@ namespace Ralnotec.Profiler
             {
                 // This is the count of 0.5 mm steps around a 2000 mm diameter: pi x 2000 / 0.5 =
                 // 12566.
-                return (int)((Math.PI * 2000.0) / (SensorPositionResolutionInMillimetres));
+                return (int)((Math.PI * KMaxRotorDiameterInMillmetres) / (SensorPositionResolutionInMillimetres));
             }
         }
 

@@ -348,7 +348,7 @@ namespace Ralnotec.Profiler
                                 MinDisplacement = pt.displacement;
                                 if (debugOutput)
                                 {
-                                    System.Diagnostics.Debug.WriteLine("POST NEW MINIMUM : '" + (double)pt.displacement + "'     at POSITION: '" + pt.position.ToString("0.##") + "'; SampleCount: '" + SampleCount.ToString() + "'");
+                                    System.Diagnostics.Debug.WriteLine("POST NEW MINIMUM : '" + pt.displacement + "'     at POSITION: '" + pt.position.ToString("0.##") + "'; SampleCount: '" + SampleCount.ToString() + "'");
 
                                 }
                             }
@@ -357,7 +357,7 @@ namespace Ralnotec.Profiler
                                 MaxDisplacement = pt.displacement;
                                 if (debugOutput)
                                 {
-                                    System.Diagnostics.Debug.WriteLine("NEK NEW MAXIMUM : '" + (double)pt.displacement + "'     at POSITION: '" + pt.position.ToString("0.##") + "'; SampleCount: '" + SampleCount.ToString() + "'");
+                                    System.Diagnostics.Debug.WriteLine("NEK NEW MAXIMUM : '" + pt.displacement + "'     at POSITION: '" + pt.position.ToString("0.##") + "'; SampleCount: '" + SampleCount.ToString() + "'");
 
                                 }
                             }

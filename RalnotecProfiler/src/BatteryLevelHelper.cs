@@ -36,7 +36,6 @@ namespace Ralnotec.Profiler
             get
             {
                 SYSTEM_POWER_STATUS_EX powerStatusEx = new SYSTEM_POWER_STATUS_EX();
-                SYSTEM_POWER_STATUS_EX2 powerStatusEx2 = new SYSTEM_POWER_STATUS_EX2();
 
                 if (GetSystemPowerStatusEx(powerStatusEx, false) == 1 && powerStatusEx.BatteryLifePercent != 255)
                 {

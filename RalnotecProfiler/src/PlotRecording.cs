@@ -666,7 +666,6 @@ namespace Ralnotec.Profiler
                     if (leavingBar)
                     {
                         _barList.Add(currentBar);
-                        double barHeight = currentBar.Displacement;
                         sampleState = ESampleState.OnAGap ;
                     }
 

@@ -124,7 +124,7 @@ namespace Ralnotec.Profiler
             this.btnOK.BackColor = Color.OrangeRed;
             this.btnOK.Font = new Font("Arial", 14f, FontStyle.Bold);
             this.btnOK.ForeColor = Color.White;
-            this.btnOK.Location = new Point(0x76, 0xf5);
+            this.btnOK.Location = new Point(118, 245);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new Size(120, 50);
             this.btnOK.Text = "OK";
@@ -132,7 +132,7 @@ namespace Ralnotec.Profiler
             this.btnBack.BackColor = Color.OrangeRed;
             this.btnBack.Font = new Font("Arial", 14f, FontStyle.Bold);
             this.btnBack.ForeColor = Color.White;
-            this.btnBack.Location = new Point(0, 0xf5);
+            this.btnBack.Location = new Point(0, 245);
             this.btnBack.Name = "btnBack";
             this.btnBack.Size = new Size(116, 50);
             this.btnBack.Text = "Cancel";
@@ -146,7 +146,7 @@ namespace Ralnotec.Profiler
             this.panel1.Controls.Add(this.btnSpace);
             this.panel1.Location = new Point(0, 40);
             this.panel1.Name = "panel1";
-            this.panel1.Size = new Size(0xee, 168);
+            this.panel1.Size = new Size(238, 168);
             this.btnShift.Font = new Font("Arial", 10f, FontStyle.Bold);
             this.btnShift.Location = new Point(4, 102);
             this.btnShift.Name = "btnShift";
@@ -175,12 +175,12 @@ namespace Ralnotec.Profiler
             this.txtValue.Multiline = true;
             this.txtValue.Name = "txtValue";
             this.txtValue.ReadOnly = true;
-            this.txtValue.Size = new Size(230, 0x1f);
+            this.txtValue.Size = new Size(230, 31);
             this.txtValue.KeyPress += new KeyPressEventHandler(this.txtValue_KeyPress);
             this.AutoScaleDimensions = new SizeF(96f, 96f);
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.AutoScroll = true;
-            base.ClientSize = new Size(0xee, 0x127);
+            base.ClientSize = new Size(238, 295);
             this.ControlBox = false;
             this.Controls.Add(this.txtValue);
             this.Controls.Add(this.panel1);

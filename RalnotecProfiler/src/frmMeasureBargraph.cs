@@ -32,7 +32,7 @@ namespace Ralnotec.Profiler
         private ChartView chartView;
 
         /// <summary>
-        /// Kept from the constructor; the code shown here does not read it.
+        /// Kept from the constructor; nothing in this form reads it.
         /// </summary>
         private frmMain frmMain;
         /// <summary>

@@ -12,10 +12,6 @@ namespace Ralnotec.Profiler
 {
     public partial class frmMeasurementList : System.Windows.Forms.Form, IShowForm
     {
-        /// <summary>
-        /// Leaves the grid unbound, so the old table is never shown through a style that is being
-        /// rebuilt.
-        /// </summary>
         private PictureBox imView;
         private PictureBox imgDelete;
         private PictureBox imgBack;
@@ -45,6 +41,8 @@ namespace Ralnotec.Profiler
         /// </summary>
         private void LoadRecordingList()
         {
+            // Leaves the grid unbound, so the old table is never shown through a style that is
+            // being rebuilt.
             dgList.DataSource = null;
             table = _frmMain.DatabaseInterface.GetRecordingDataTable();
 

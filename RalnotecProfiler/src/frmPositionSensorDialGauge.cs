@@ -105,7 +105,7 @@ namespace Ralnotec.Profiler
 
             // warn based on status
             BatteryLevelHelper.BatteryStatus batteryStatus = BatteryLevelHelper.BatteryState;
-            // Normal hides the label. Any other status plays the error sound and shows the label,
+            // OK hides the label. Any other status plays the error sound and shows the label,
             // but only Alarm and Warning set its text and colour. When the percentage is null, the
             // text reads "Low".
             if (BatteryLevelHelper.BatteryStatus.OK == batteryStatus)

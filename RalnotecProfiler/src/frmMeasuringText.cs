@@ -297,7 +297,7 @@ namespace Ralnotec.Profiler
                         // over 500 ms gives 60 mm/s.
                         double curPos = _frmMain.SensorRecorder.TotalDistanceTravelled;
                         double deltaPos = curPos - _lastSpeedUpdatePos;
-                        double deltaTimeSec = ((double)(curMsec - _lastSpeedUpdateMsec)) / (double)1000.0;
+                        double deltaTimeSec = (curMsec - _lastSpeedUpdateMsec) / 1000.0;
                         double speed;
                         // Guards against division by zero if two updates land on the same
                         // millisecond.
@@ -603,7 +603,7 @@ namespace Ralnotec.Profiler
 
             // just an color background for the working area, not needed
             Background bkg0 = new Background(_cartesianTransform, 0, System.Drawing.SystemColors.Window);
-            _chartView.AddChartObject((GraphObj)bkg0);
+            _chartView.AddChartObject(bkg0);
 
             //draw some min and max lines
             ChartHelpers.DrawHLine (_chartView, _cartesianTransform, minDisplacement, Color.Green, DashStyle.Dash);
@@ -612,30 +612,30 @@ namespace Ralnotec.Profiler
             // set up a linear x axis for the bottom
             LinearAxis ax = new LinearAxis(_cartesianTransform, ChartObj.X_AXIS);
             ax.SetColor(System.Drawing.Color.Black);
-            _chartView.AddChartObject((GraphObj)ax);
+            _chartView.AddChartObject(ax);
 
             NumericAxisLabels axlab1 = new NumericAxisLabels(ax);
             axlab1.SetColor(System.Drawing.Color.Black);
-            _chartView.AddChartObject((GraphObj)axlab1);
+            _chartView.AddChartObject(axlab1);
 
             // set up a linear y axis for the left side of the plot
             LinearAxis ay = new LinearAxis(_cartesianTransform, ChartObj.Y_AXIS);
             ay.SetColor(System.Drawing.Color.Black);
-            _chartView.AddChartObject((GraphObj)ay);
+            _chartView.AddChartObject(ay);
 
             NumericAxisLabels aylab1 = new NumericAxisLabels(ay);
             aylab1.SetColor(System.Drawing.Color.Black);
-            _chartView.AddChartObject((GraphObj)aylab1);
+            _chartView.AddChartObject(aylab1);
 
             // draw a grid, both x and y in black dotted lines
             Grid gr1 = new Grid(ax, ay, 1, 2);
             gr1.SetColor(System.Drawing.Color.Black);
-            _chartView.AddChartObject((GraphObj)gr1);
+            _chartView.AddChartObject(gr1);
 
             // set up an blue line plot with no symbols
             ChartAttribute hattr = new ChartAttribute(Color.Blue, 2, DashStyle.Solid);
             SimpleLinePlot plot;
-            plot = new SimpleLinePlot((PhysicalCoordinates)_cartesianTransform, dataset, hattr);
+            plot = new SimpleLinePlot(_cartesianTransform, dataset, hattr);
             _chartView.AddChartObject(plot);
             _chartView.UpdateDraw();
         }
@@ -731,7 +731,7 @@ namespace Ralnotec.Profiler
 
             // just an color background for the working area, not needed
             Background bkg0 = new Background(_cartesianTransform, 0, System.Drawing.SystemColors.Window);
-            _chartView.AddChartObject((GraphObj)bkg0);
+            _chartView.AddChartObject(bkg0);
 
             //draw some min and max lines
             ChartHelpers.DrawHLine (_chartView, _cartesianTransform, minDisplacement, Color.Green, DashStyle.Dash);
@@ -740,25 +740,25 @@ namespace Ralnotec.Profiler
             // set up a linear x axis for the bottom
             LinearAxis ax = new LinearAxis(_cartesianTransform, ChartObj.X_AXIS);
             ax.SetColor(Color.Black);
-            _chartView.AddChartObject((GraphObj)ax);
+            _chartView.AddChartObject(ax);
 
             NumericAxisLabels axlab1 = new NumericAxisLabels(ax);
             axlab1.SetColor(Color.Black);
-            _chartView.AddChartObject((GraphObj)axlab1);
+            _chartView.AddChartObject(axlab1);
 
             // set up a linear y axis for the left side of the plot
             LinearAxis ay = new LinearAxis(_cartesianTransform, ChartObj.Y_AXIS);
             ay.SetColor(Color.Black);
-            _chartView.AddChartObject((GraphObj)ay);
+            _chartView.AddChartObject(ay);
 
             NumericAxisLabels aylab1 = new NumericAxisLabels(ay);
             aylab1.SetColor(Color.Black);
-            _chartView.AddChartObject((GraphObj)aylab1);
+            _chartView.AddChartObject(aylab1);
 
             // draw a grid, both x and y in black dotted lines
             Grid gr1 = new Grid(ax, ay, 1, 2);
             gr1.SetColor(Color.Black);
-            _chartView.AddChartObject((GraphObj)gr1);
+            _chartView.AddChartObject(gr1);
 
             // set up a blue filled bar plot
             ChartAttribute hattr = new ChartAttribute(Color.Blue, 2, DashStyle.Solid, Color.Blue);

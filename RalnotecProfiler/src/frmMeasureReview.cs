@@ -416,8 +416,7 @@ namespace Ralnotec.Profiler
         /// </summary>
         private void frmMeasureReview_KeyUp(object sender, KeyEventArgs e)
         {
-            KeyEventArgs keyPress = e;
-            switch (keyPress.KeyValue)
+            switch (e.KeyValue)
             {
                 case 38: // up     
                     ZoomIn();

@@ -160,8 +160,8 @@ namespace Ralnotec.Profiler
                             // list is empty.
                             var slopeSegments = CurrentBar.GetSlopeSegmentList(CurrentBar.SampleList, out slopeMean, out slopeStdDev);
                             slopeSegments = (from s in slopeSegments
-                                               orderby s.Slope
-                                               select s).ToList();
+                                             orderby s.Slope
+                                             select s).ToList();
                             var steepest = slopeSegments.First();
 
                             // kBarEndDownSlopeThreshold - this parameter was needed for some

@@ -804,8 +804,8 @@ namespace Ralnotec.Profiler
                 // Each gap sample counts as one bar, so the trailing samples after the last gap
                 // are not counted.
                 var peakSampleStateList = from sampleState in _sampleStateList
-                                           where sampleState.IsPeak
-                                           select sampleState;
+                                          where sampleState.IsPeak
+                                          select sampleState;
 
                 return peakSampleStateList.Count();
 

@@ -64,7 +64,7 @@ namespace Ralnotec.Profiler.SerialPortHelpers
             return response;
         }
 
-        public static List<byte> ReadMicroCommandResponsesave(SerialPort port)
+        public static List<byte> ReadMicroCommandResponseLine(SerialPort port)
         {
             List<byte> response = new List<byte>();
             string line = "";
@@ -97,7 +97,7 @@ namespace Ralnotec.Profiler.SerialPortHelpers
                         response.Add((byte)next);
                     }
                 }
-                System.Diagnostics.Debug.WriteLine($"ReadMicroCommandResponse: Timeout reading response: byteCount = {response.Count}, data = {response.ByteListToString()}, port timeout = {savedTimeout} msec elapsed = {sinceTimeout} msec");
+                System.Diagnostics.Debug.WriteLine($"ReadMicroCommandResponseLine: Timeout reading response: byteCount = {response.Count}, data = {response.ByteListToString()}, port timeout = {savedTimeout} msec elapsed = {sinceTimeout} msec");
                 throw new TimeoutException($"Timeout reading response: byteCount = {response.Count}, data = {response.ByteListToString()}, port timeout = {savedTimeout} msec elapsed = {sinceTimeout} msec");
 
             }

@@ -62,7 +62,7 @@ namespace Ralnotec.Profiler.Bootloader
         /// </summary>
         public List<byte> ReadResponse()
         {
-            return SerialPortHelper.ReadMicroCommandResponsesave(_serialPort);
+            return SerialPortHelper.ReadMicroCommandResponseLine(_serialPort);
         }
     }
 }

@@ -339,8 +339,7 @@ namespace Ralnotec.Profiler
 
         public double GetOvality()
         {
-            double num = 100;
-            return num;
+            return 100;
         }
 
         public double Diameter
